@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using Fenlario.NET.Sdk.Core.Annotations.Assertions;
+
+namespace Fenlario.NET.Sdk.Core
+{
+    internal class SerialNumberComparer : IEqualityComparer<string>
+    {
+        public bool Equals(string serial0, string serial1)
+        {
+            return string.Equals(serial0, serial1, StringComparison.OrdinalIgnoreCase);
+        }
+
+        [DotNetCoverageIgnore][ExcludeFromCodeCoverage]
+        public int GetHashCode(string serialNumber)
+        {
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(serialNumber);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using Fenlario.NET.Sdk.Comm;
+using Fenlario.NET.Sdk.VELDAZO.Types;
+using Fenlario.NET.Sdk.ToolsAndHelpers;
+
+namespace Fenlario.NET.Sdk.VELDAZO
+{
+    internal static class RxVeldazoPacketExtensions
+    {
+        public static IObservable<VeldazoPacket> OnEmitOrError(this IObservable<VeldazoPacket> source, Action action) =>
+            source.Do(_ => action(), _ => action(), Noop.Void);
+
+        public static IObservable<VeldazoPacket> ThrowOnNack(this IObservable<VeldazoPacket> source) =>
+            source.ThrowIf(packet => packet.Command == 0xFE, packet =>
+                NackException.Create((NackSubcommand) packet.SubCommand, null));
+
+        public static IObservable<VeldazoPacket> InputFilter(this IObservable<HidReport> input)
+        {
+            var packets = input
+                .Where(e => e.UsagePage == 0xff00 && e.Usage == 0x01 && e.Values.Length > 1);
+
+            var buffer = new VeldazoPacketBuffer();
+
+            var observable = packets
+                .SelectMany(report =>
+                {
+                    byte[] values = report.Values;
+                    buffer.AppendData(values.ToList());
+
+                    if (buffer.HasFullPacket())
+                    {
+                        var packet = buffer.GetPacketAndReset();
+
+                        return Observable.Return(packet);
+                    }
+
+                    return Observable.Never<VeldazoPacket>();
+                })
+                .Share();
+
+            return observable;
+        }
+        
+        public static IObservable<VeldazoPacket> EventsFilter(this IObservable<VeldazoPacket> packets) => packets.Where(p => p.Type == PacketType.Event);
+    }
+}

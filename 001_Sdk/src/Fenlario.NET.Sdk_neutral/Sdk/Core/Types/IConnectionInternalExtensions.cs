@@ -1,0 +1,15 @@
+namespace Fenlario.NET.Sdk.Core.Types
+{
+    internal static class IConnectionInternalExtensions
+    {
+        public static bool SupportsGnp(this IConnectionInternal connection)
+        {
+            return connection.GnpChannel != null;
+        }
+
+        public static bool ConnectedThroughDongle(this IConnectionInternal connection)
+        {
+            return connection.ParentConnection?.Device?.Type == DeviceType.Dongle;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.Core
+{
+    static class VendorId
+    {
+        public const int Fenlario = 0x0B0E;
+    }
+}

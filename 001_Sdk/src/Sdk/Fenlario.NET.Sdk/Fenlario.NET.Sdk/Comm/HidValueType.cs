@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.Comm;
+
+public enum HidValueType
+{
+    Absolute,
+    Relative
+}

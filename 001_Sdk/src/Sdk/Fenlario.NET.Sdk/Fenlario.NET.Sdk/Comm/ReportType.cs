@@ -1,0 +1,9 @@
+namespace Fenlario.NET.Sdk.Comm
+{
+    public enum ReportType
+    {
+        Input,
+        Output,
+        Feature
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Fenlario.NET.Sdk.ConnectionDetection
+{
+    interface IChildConnectionDetector
+    {
+        IObservable<IConnectionEvent> ConnectionEvents { get; }
+    }
+}

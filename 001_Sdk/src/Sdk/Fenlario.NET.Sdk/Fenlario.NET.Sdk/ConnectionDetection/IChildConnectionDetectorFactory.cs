@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.ConnectionDetection
+{
+    interface IChildConnectionDetectorFactory
+    {
+        IChildConnectionDetector CreateDetectorForParent(IConnectionEvent parentEvent);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Fenlario.NET.Sdk.ConnectionDetection
+{
+    interface IConnectionDetector
+    {
+        IObservable<IConnectionEvent> ConnectionEvents { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Fenlario.NET.Sdk.ConnectionDetection
+{
+    interface IRootConnectionDetector
+    {
+        IObservable<IConnectionEvent> ConnectionEvents { get; }
+    }
+}

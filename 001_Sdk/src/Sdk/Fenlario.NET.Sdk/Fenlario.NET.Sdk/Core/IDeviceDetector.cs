@@ -1,0 +1,11 @@
+using System;
+using Fenlario.NET.Sdk.Core.Types;
+using Fenlario.NET.Sdk.ToolsAndHelpers;
+
+namespace Fenlario.NET.Sdk.Core
+{
+    interface IDeviceDetector : IDisposable
+    {
+        IObservableCollection<IDeviceInternal> DeviceObservables { get; }
+    }
+}

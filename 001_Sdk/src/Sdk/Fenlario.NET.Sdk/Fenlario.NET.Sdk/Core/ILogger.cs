@@ -1,0 +1,11 @@
+using System;
+using Fenlario.NET.Sdk.ToolsAndHelpers;
+
+namespace Fenlario.NET.Sdk.Core.Types
+{
+    interface ILogger
+    {
+        IObservable<LogEvent> Events { get; }
+        void Write(LogEvent logEvent);
+    }
+}

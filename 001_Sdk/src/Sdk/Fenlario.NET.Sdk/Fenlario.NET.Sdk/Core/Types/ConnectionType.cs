@@ -1,0 +1,9 @@
+namespace Fenlario.NET.Sdk.Core.Types
+{
+    public enum ConnectionType
+    {
+        Bluetooth,
+        Indirect,
+        Usb,
+    }
+}

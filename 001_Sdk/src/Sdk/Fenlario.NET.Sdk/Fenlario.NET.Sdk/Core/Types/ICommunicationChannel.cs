@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.Core.Types
+{
+    public interface ICommunicationChannel
+    {
+        string Description { get; }
+    }
+}

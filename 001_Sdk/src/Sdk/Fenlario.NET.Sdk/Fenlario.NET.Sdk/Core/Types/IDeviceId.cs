@@ -1,0 +1,10 @@
+namespace Fenlario.NET.Sdk.Core.Types
+{
+    public interface IDeviceId
+    {
+        string Id { get; }
+        bool Equals(object obj);
+        string ToString();
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.DeviceConnection
+{
+    interface IDeviceConnectorFactory
+    {
+        IDeviceConnector Create();
+    }
+}

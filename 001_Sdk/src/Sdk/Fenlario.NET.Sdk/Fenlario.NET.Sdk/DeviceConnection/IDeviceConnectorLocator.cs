@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.DeviceConnection
+{
+    interface IDeviceConnectorLocator
+    {
+        DeviceConnectorInfo GetDeviceConnectorInfo();
+    }
+}

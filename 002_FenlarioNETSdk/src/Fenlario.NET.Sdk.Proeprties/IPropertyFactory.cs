@@ -1,0 +1,20 @@
+using System.IO;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+
+namespace Fenlario.NET.Sdk.Properties {
+    public static class PropertyFactoryExtensions {
+        public static async Task ReloadDefinition(this IPropertyFactory factory, Stream definition) {
+            var definitionAsJson = JsonNode.Parse(definition);
+            definition.Dispose();
+            await factory.ReloadDefinition(definitionAsJson);
+        }
+        public static async Task ReloadDefinitionFromText(this IPropertyFactory factory, string definition) {
+            await factory.ReloadDefinition(JsonNode.Parse(definition));
+        }
+        public static async Task ReloadDefinitionFromFile(this IPropertyFactory factory, string definitionFile) {
+            var sr = new StreamReader(definitionFile);
+            await factory.ReloadDefinition(sr.BaseStream);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using CydaZo.Configuration;
+
+namespace CydaZo.Commands
+{
+    public interface ILogConfiguration
+    {
+        LogSettings LogSettings { get; }
+    }
+}

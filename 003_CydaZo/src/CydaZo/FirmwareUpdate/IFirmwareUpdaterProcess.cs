@@ -1,0 +1,9 @@
+using GNAudio.DeviceApis.FirmwareUpdate.Facade;
+
+namespace CydaZo.FirmwareUpdate
+{
+    public interface IFirmwareUpdaterProcess
+    {
+        ExitCode PerformUpgrade(IUpdateableDevice device);
+    }
+}

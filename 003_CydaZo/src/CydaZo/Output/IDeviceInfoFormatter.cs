@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace CydaZo.Output
+{
+    public interface IDeviceInfoFormatter
+    {
+        string Format(IEnumerable<DeviceInfo> devices);
+    }
+}

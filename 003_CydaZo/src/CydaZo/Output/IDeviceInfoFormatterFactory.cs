@@ -1,0 +1,7 @@
+namespace CydaZo.Output
+{
+    public interface IDeviceInfoFormatterFactory
+    {
+        IDeviceInfoFormatter Create(OutputFormat outputFormat);
+    }
+}

@@ -1,0 +1,8 @@
+namespace CydaZo.Output
+{
+    public enum OutputFormat
+    {
+        Tabular = 0,
+        Json
+    }
+}
