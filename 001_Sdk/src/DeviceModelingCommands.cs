@@ -1,6 +1,7 @@
 using System;
 
 using Fenlario.NET.Sdk.Core;
+using Fenlario.NET.Sdk.Core.Types;
 using Fenlario.NET.Sdk.VELDAZO;
 using Fenlario.NET.Sdk.VELDAZO.Commands;
 using Fenlario.NET.Sdk.VELDAZO.Serialization;

@@ -35,6 +35,6 @@ namespace Fenlario.NET.Sdk.DeviceModeling
         }
 
         internal static bool IsDectBase(DeviceType deviceType, GnpAddress addr)
-            => deviceType == DeviceType.Bluetooth && addr == GnpAddress.BaseAddr;
+            => deviceType == DeviceType.Base && addr == GnpAddress.BaseAddr;
     }
 }

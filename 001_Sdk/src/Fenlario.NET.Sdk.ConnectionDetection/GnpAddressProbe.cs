@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Reactive.Linq;
 using Fenlario.NET.Sdk.Core;
 using Fenlario.NET.Sdk.VELDAZO;
 using Fenlario.NET.Sdk.VELDAZO.Commands;

@@ -86,7 +86,7 @@ internal class RootConnectionDetector : IRootConnectionDetector
                         cancellationToken: cancellation.CancellationToken);
 
                 deviceType = await gnpChannel.Read(GnpCommands.GnpDeviceType, gnpAddress.Value);
-                serialNumber = await gnpChannel.Read(GNP.Commands.GnpCommands.GnpSerialNumber, gnpAddress.Value);
+                serialNumber = await gnpChannel.Read(VELDAZO.Commands.GnpCommands.GnpSerialNumber, gnpAddress.Value);
             }
             catch (NoReplyException)
             {

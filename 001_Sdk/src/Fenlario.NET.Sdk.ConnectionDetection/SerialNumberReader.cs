@@ -28,7 +28,7 @@ internal class SerialNumberReader : ISerialNumberReader
     private IObservable<IReadOnlyList<string>> ReadSingleSerialNumber(IConnectionGnpChannel gnpChannel,
         GnpAddress address)
     {
-        return gnpChannel.ReadWithExponentialBackoff(GNP.Commands.GnpCommands.GnpSerialNumber, address)
+        return gnpChannel.ReadWithExponentialBackoff(VELDAZO.Commands.GnpCommands.GnpSerialNumber, address)
             .Select(serialNumber => new[]
             {
                 serialNumber

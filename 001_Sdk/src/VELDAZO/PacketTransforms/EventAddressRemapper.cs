@@ -7,37 +7,37 @@ namespace Fenlario.NET.Sdk.VELDAZO.PacketTransforms
     {
         private const byte MuteStateEventId = 0x00;
 
-        public static readonly (VeldazoCommand cmd, VeldazoSubCommand subCmd)[] BadCommands =
+        public static readonly (GnpCommand cmd, GnpSubCommand subCmd)[] BadCommands =
         {
-            (VeldazoCommand.Status, VeldazoSubCommand.Type),
-            (VeldazoCommand.Log, VeldazoSubCommand.Id)
+            (GnpCommand.Status, GnpSubCommand.Type),
+            (GnpCommand.Log, GnpSubCommand.Id)
         };
 
-        private readonly VeldazoAddress desiredAddress;
+        private readonly GnpAddress desiredAddress;
 
-        public EventAddressRemapper(VeldazoAddress address)
+        public EventAddressRemapper(GnpAddress address)
         {
             desiredAddress = address;
         }
 
-        public VeldazoPacket RemapAddress(VeldazoPacket packet) =>
+        public GnpPacket RemapAddress(GnpPacket packet) =>
             packet.Source == desiredAddress || !IsBadEvent(packet)
                 ? packet
                 : SetDesiredAddress(packet);
 
-        private VeldazoPacket SetDesiredAddress(VeldazoPacket packet) =>
+        private GnpPacket SetDesiredAddress(GnpPacket packet) =>
             new(packet.Destination, desiredAddress, packet.Type, packet.Command, packet.SubCommand, packet.Payload,
                 packet.SequenceNumber);
 
-        private static bool IsBadEvent(VeldazoPacket ev)
+        private static bool IsBadEvent(GnpPacket ev)
         {
-            var veldazoCommand = (VeldazoCommand) ev.Command;
-            var veldazoSubCommand = (VeldazoSubCommand) ev.SubCommand;
+            var veldazoCommand = (GnpCommand) ev.Command;
+            var veldazoSubCommand = (GnpSubCommand) ev.SubCommand;
             
             switch (veldazoCommand)
             {
-                case VeldazoCommand.Status when veldazoSubCommand == VeldazoSubCommand.Type:
-                case VeldazoCommand.Log when veldazoSubCommand == VeldazoSubCommand.Id && ev.Payload.FirstOrDefault() == MuteStateEventId:
+                case GnpCommand.Status when veldazoSubCommand == GnpSubCommand.Type:
+                case GnpCommand.Log when veldazoSubCommand == GnpSubCommand.Id && ev.Payload.FirstOrDefault() == MuteStateEventId:
                     return true;
                 default:
                     return false;

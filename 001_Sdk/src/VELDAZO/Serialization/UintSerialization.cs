@@ -4,7 +4,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
 {
     internal static class UintSerialization
     {
-        public static int ParseUint16(VeldazoPacket buffer) =>
+        public static int ParseUint16(GnpPacket buffer) =>
             ParseUint16(buffer.Payload);
 
         public static ushort ParseUint16(byte[] bytes) =>

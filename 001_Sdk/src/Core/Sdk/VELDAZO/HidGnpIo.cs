@@ -41,7 +41,7 @@ internal class HidGnpIo : IGnpIo
             // Handle multi report messages by splitting the data and then sending one report at a time
             var bytesRemaining = packetBytes.Length - bytesSent;
             var bytesInNextReport = Math.Min(bytesRemaining, this.report.ReportSize);
-            var nextReportData = packetBytes.Skip(bytesSent).Take(bytesSent + bytesInNextReport).ToArray();
+            var nextReportData = packetBytes.Skip(bytesSent).Take(bytesInNextReport).ToArray();
             bytesSent += nextReportData.Length;
             this.hidChannel.Output(0xFF00, 1, nextReportData);
         } while (bytesSent < packetBytes.Length);

@@ -16,7 +16,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
             }
         }
 
-        public static bool ParseBool(VeldazoPacket packet) => ParseBool(packet.Payload);
+        public static bool ParseBool(GnpPacket packet) => ParseBool(packet.Payload);
 
         public static byte[] SerializeBool(bool input) => new byte[] {(byte) (input ? 0x01 : 0x00)};
     }

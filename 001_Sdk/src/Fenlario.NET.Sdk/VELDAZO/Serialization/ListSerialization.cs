@@ -9,7 +9,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
     /// </summary>
     internal static class ListSerialization
     {
-        public static Func<VeldazoPacket, List<T>> ParseList<T>(Func<byte, T> convert)
+        public static Func<GnpPacket, List<T>> ParseList<T>(Func<byte, T> convert)
             => veldazo =>
             {
                 CheckLength(veldazo);
@@ -34,7 +34,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
             }
         }
 
-        public static void CheckLength(VeldazoPacket packet, byte? minimumLength = null) =>
+        public static void CheckLength(GnpPacket packet, byte? minimumLength = null) =>
             CheckLength(packet.Payload, minimumLength);
     }
 }

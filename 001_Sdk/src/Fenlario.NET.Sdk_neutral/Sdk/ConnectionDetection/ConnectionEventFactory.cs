@@ -27,7 +27,7 @@ namespace Fenlario.NET.Sdk.ConnectionDetection
             return Observable.Zip(QuerySerialNumbers(gnpChannel, address),
                     GnpUtils.IfNotSupportedUse(Query(gnpChannel, GnpCommands.GnpPid, address),
                         () => connection.ParentConnection!.Device!.ProductId),
-                    Query(gnpChannel, GNP.Commands.GnpCommands.GnpName, address),
+                    Query(gnpChannel, VELDAZO.Commands.GnpCommands.GnpName, address),
                     (serialNumbers, pid, name) => new ConnectionEvent
                     {
                         SerialNumbers = serialNumbers,

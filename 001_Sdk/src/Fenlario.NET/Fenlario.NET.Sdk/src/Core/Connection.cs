@@ -7,6 +7,8 @@ namespace Fenlario.NET.Sdk.Core
 {
     using Fenlario.NET.Sdk.Comm;
     using Fenlario.NET.Sdk.Comm.Hid;
+    using HidChannel = Fenlario.NET.Sdk.Comm.Hid.HidChannel;
+    using IHidChannel = Fenlario.NET.Sdk.Comm.IHidChannel;
     using Fenlario.NET.Sdk.VELDAZO.Types;
     using Fenlario.NET.Sdk.ToolsAndHelpers;
 

@@ -3,16 +3,16 @@ using Fenlario.NET.Sdk.VELDAZO.Types;
 
 namespace Fenlario.NET.Sdk.VELDAZO.Commands
 {
-    internal class VeldazoWriteCommand<W> : IVeldazoWriteCommand<W>
+    internal class GnpWriteCommand<W> : IGnpWriteCommand<W>
     {
-        public VeldazoWriteCommand(byte command, byte subCommand, Func<W, byte[]>? serialize = default)
+        public GnpWriteCommand(byte command, byte subCommand, Func<W, byte[]>? serialize = default)
         {
             Command = command;
             SubCommand = subCommand;
             Serialize = serialize ?? ((_) => Array.Empty<byte>());
         }
 
-        public VeldazoWriteCommand(VeldazoCommand command, VeldazoSubCommand subCommand, Func<W, byte[]>? serialize = default)
+        public GnpWriteCommand(GnpCommand command, GnpSubCommand subCommand, Func<W, byte[]>? serialize = default)
             : this((byte) command, (byte) subCommand, serialize)
         {
         }

@@ -3,9 +3,9 @@ using Fenlario.NET.Sdk.VELDAZO.Types;
 
 namespace Fenlario.NET.Sdk.VELDAZO.Commands
 {
-    internal class VeldazoReadWriteCommand<R, W> : IVeldazoReadWriteCommand<R, W>
+    internal class GnpReadWriteCommand<R, W> : IGnpReadWriteCommand<R, W>
     {
-        public VeldazoReadWriteCommand(byte command, byte subCommand, Func<VeldazoPacket, R> deserialize, Func<W, byte[]> serialize)
+        public GnpReadWriteCommand(byte command, byte subCommand, Func<GnpPacket, R> deserialize, Func<W, byte[]> serialize)
         {
             Command = command;
             SubCommand = subCommand;
@@ -13,18 +13,18 @@ namespace Fenlario.NET.Sdk.VELDAZO.Commands
             Serialize = serialize;
         }
 
-        public VeldazoReadWriteCommand(Types.VeldazoCommand command, Types.VeldazoSubCommand subCommand,
-            Func<VeldazoPacket, R> deserialize, Func<W, byte[]> serialize)
+        public GnpReadWriteCommand(Types.GnpCommand command, Types.GnpSubCommand subCommand,
+            Func<GnpPacket, R> deserialize, Func<W, byte[]> serialize)
             : this((byte) command, (byte) subCommand, deserialize, serialize)
         {
         }
 
-        public VeldazoReadWriteCommand(IVeldazoReadCommand<R> read, Func<W, byte[]> serialize)
+        public GnpReadWriteCommand(IGnpReadCommand<R> read, Func<W, byte[]> serialize)
             : this(read.Command, read.SubCommand, read.Deserialize, serialize)
         {
         }
 
-        public VeldazoReadWriteCommand(IVeldazoWriteCommand<W> write, Func<VeldazoPacket, R> deserialize)
+        public GnpReadWriteCommand(IGnpWriteCommand<W> write, Func<GnpPacket, R> deserialize)
             : this(write.Command, write.SubCommand, deserialize, write.Serialize)
         {
         }
@@ -32,7 +32,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Commands
         public byte Command { get; }
         public byte SubCommand { get; }
 
-        public Func<VeldazoPacket, R> Deserialize { get; }
+        public Func<GnpPacket, R> Deserialize { get; }
 
         public Func<W, byte[]> Serialize { get; }
     }

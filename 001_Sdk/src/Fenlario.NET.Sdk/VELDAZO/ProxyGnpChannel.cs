@@ -14,28 +14,28 @@ namespace Fenlario.NET.Sdk.VELDAZO
     /// <summary>
     ///     Operations protocol on a shared bus
     /// </summary>
-    internal class ProxyVeldazoChannel : IVeldazoChannel, IConnectionVeldazoChannel
+    internal class ProxyGnpChannel : IGnpChannel, IConnectionGnpChannel
     {
-        private static readonly VeldazoAddress[] RelevantAddressesPriority =
-            {VeldazoAddress.BaseAddr, VeldazoAddress.HsBtUsbAddr, VeldazoAddress.Hs1Addr, VeldazoAddress.HsCradleAddr};
+        private static readonly GnpAddress[] RelevantAddressesPriority =
+            {GnpAddress.BaseAddr, GnpAddress.HsBtUsbAddr, GnpAddress.Hs1Addr, GnpAddress.HsCradleAddr};
 
-        private readonly IObservableCollection<IDeviceComponentVeldazoChannel> channels;
+        private readonly IObservableCollection<IDeviceComponentGnpChannel> channels;
         private readonly IEventAddressRemapper eventAddressRemapper;
-        private readonly Func<VeldazoPacket, bool> eventFilter;
+        private readonly Func<GnpPacket, bool> eventFilter;
 
-        public ProxyVeldazoChannel(IObservableCollection<IDeviceComponentVeldazoChannel> channels, IEventAddressRemapper eventAddressRemapper,
-            Func<VeldazoPacket, bool> eventFilter)
+        public ProxyGnpChannel(IObservableCollection<IDeviceComponentGnpChannel> channels, IEventAddressRemapper eventAddressRemapper,
+            Func<GnpPacket, bool> eventFilter)
         {
             this.channels = channels;
             this.eventAddressRemapper = eventAddressRemapper;
             this.eventFilter = eventFilter;
         }
 
-        public VeldazoAddress PrimaryAddress => Addresses.OrderBy(GetAddressPriority).First();
+        public GnpAddress PrimaryAddress => Addresses.OrderBy(GetAddressPriority).First();
 
-        public IEnumerable<VeldazoAddress> Addresses => GetCurrentChannels().Select(c => c.Address);
+        public IEnumerable<GnpAddress> Addresses => GetCurrentChannels().Select(c => c.Address);
 
-        public IObservable<VeldazoPacket> Events =>
+        public IObservable<GnpPacket> Events =>
             channels.ItemList.Select(items =>
                     items.Select(ch => ch.Channel).Distinct()
                         .Select(ch => ch.Events)
@@ -45,34 +45,34 @@ namespace Fenlario.NET.Sdk.VELDAZO
                 .Switch()
                 .ObserveOn(ThreadPoolScheduler.Instance);
 
-        public IObservable<TRead> Read<TRead>(IVeldazoReadCommand<TRead> read, VeldazoAddress destination, int timeoutMs = 2500) =>
+        public IObservable<TRead> Read<TRead>(IGnpReadCommand<TRead> read, GnpAddress destination, int timeoutMs = 2500) =>
             RxHelpers.FailAsync(() =>
             {
                 var channel = SelectChannel(destination);
                 return channel.Read(read, destination, timeoutMs);
             });
 
-        public IObservable<TRead> ReadWithParams<TRead, TParam>(IVeldazoReadWriteCommand<TRead, TParam> readWrite,
-            TParam value, VeldazoAddress destination, int timeoutMs = 2500)
+        public IObservable<TRead> ReadWithParams<TRead, TParam>(IGnpReadWriteCommand<TRead, TParam> readWrite,
+            TParam value, GnpAddress destination, int timeoutMs = 2500)
         {
             var channel = SelectChannel(destination);
             return channel.ReadWithParams(readWrite, value, destination, timeoutMs);
         }
 
-        public void SendEvent<TEvent>(IVeldazoWriteCommand<TEvent> ev, TEvent value, VeldazoAddress destination)
+        public void SendEvent<TEvent>(IGnpWriteCommand<TEvent> ev, TEvent value, GnpAddress destination)
         {
             var channel = SelectChannel(destination);
             channel.SendEvent(ev, value, destination);
         }
 
-        public IObservable<bool> Write<TWrite>(IVeldazoWriteCommand<TWrite> write, TWrite value, VeldazoAddress destination,
+        public IObservable<bool> Write<TWrite>(IGnpWriteCommand<TWrite> write, TWrite value, GnpAddress destination,
             int timeoutMs = 2500)
         {
             var channel = SelectChannel(destination);
             return channel.Write(write, value, destination, timeoutMs);
         }
 
-        private List<IDeviceComponentVeldazoChannel> GetCurrentChannels()
+        private List<IDeviceComponentGnpChannel> GetCurrentChannels()
         {
             var currentChannels = channels.GetValue();
             if (currentChannels.Count == 0)
@@ -83,14 +83,14 @@ namespace Fenlario.NET.Sdk.VELDAZO
             return currentChannels;
         }
         
-        private IConnectionVeldazoChannel SelectChannel(VeldazoAddress destination)
+        private IConnectionGnpChannel SelectChannel(GnpAddress destination)
         {
             var currentChannels = GetCurrentChannels();
             var channel = currentChannels.FirstOrDefault(c => c.Address == destination) ?? currentChannels[0];
             return channel.Channel;
         }
 
-        private static int GetAddressPriority(VeldazoAddress addr)
+        private static int GetAddressPriority(GnpAddress addr)
         {
             var index = Array.IndexOf(RelevantAddressesPriority, addr);
             return index == -1 ? RelevantAddressesPriority.Length : index;

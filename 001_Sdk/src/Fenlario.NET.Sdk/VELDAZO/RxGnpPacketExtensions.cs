@@ -8,21 +8,21 @@ using Fenlario.NET.Sdk.ToolsAndHelpers;
 
 namespace Fenlario.NET.Sdk.VELDAZO
 {
-    internal static class RxVeldazoPacketExtensions
+    internal static class RxGnpPacketExtensions
     {
-        public static IObservable<VeldazoPacket> OnEmitOrError(this IObservable<VeldazoPacket> source, Action action) =>
+        public static IObservable<GnpPacket> OnEmitOrError(this IObservable<GnpPacket> source, Action action) =>
             source.Do(_ => action(), _ => action(), Noop.Void);
 
-        public static IObservable<VeldazoPacket> ThrowOnNack(this IObservable<VeldazoPacket> source) =>
+        public static IObservable<GnpPacket> ThrowOnNack(this IObservable<GnpPacket> source) =>
             source.ThrowIf(packet => packet.Command == 0xFE, packet =>
                 NackException.Create((NackSubcommand) packet.SubCommand, null));
 
-        public static IObservable<VeldazoPacket> InputFilter(this IObservable<HidReport> input)
+        public static IObservable<GnpPacket> InputFilter(this IObservable<HidReport> input)
         {
             var packets = input
                 .Where(e => e.UsagePage == 0xff00 && e.Usage == 0x01 && e.Values.Length > 1);
 
-            var buffer = new VeldazoPacketBuffer();
+            var buffer = new GnpPacketBuffer();
 
             var observable = packets
                 .SelectMany(report =>
@@ -37,13 +37,13 @@ namespace Fenlario.NET.Sdk.VELDAZO
                         return Observable.Return(packet);
                     }
 
-                    return Observable.Never<VeldazoPacket>();
+                    return Observable.Never<GnpPacket>();
                 })
                 .Share();
 
             return observable;
         }
         
-        public static IObservable<VeldazoPacket> EventsFilter(this IObservable<VeldazoPacket> packets) => packets.Where(p => p.Type == PacketType.Event);
+        public static IObservable<GnpPacket> EventsFilter(this IObservable<GnpPacket> packets) => packets.Where(p => p.Type == PacketType.Event);
     }
 }

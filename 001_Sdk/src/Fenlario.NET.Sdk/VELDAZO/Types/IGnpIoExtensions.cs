@@ -3,12 +3,12 @@ using System.Reactive.Linq;
 
 namespace Fenlario.NET.Sdk.VELDAZO.Types
 {
-    internal static class IVeldazoIoExtensions
+    internal static class IGnpIoExtensions
     {
-        public static IObservable<VeldazoPacket> GetEvents(this IVeldazoIo veldazoIo) =>
+        public static IObservable<GnpPacket> GetEvents(this IGnpIo veldazoIo) =>
             veldazoIo.Input.Where(packet => packet.Type == PacketType.Event);
 
-        public static IObservable<VeldazoPacket> GetReplies(this IVeldazoIo veldazoIo) =>
+        public static IObservable<GnpPacket> GetReplies(this IGnpIo veldazoIo) =>
             veldazoIo.Input.Where(packet => packet.Type == PacketType.Reply);
     }
 }

@@ -3,17 +3,17 @@ using Fenlario.NET.Sdk.VELDAZO.Types;
 
 namespace Fenlario.NET.Sdk.VELDAZO.Commands
 {
-    internal class VeldazoReadCommand<R> : IVeldazoReadCommand<R>
+    internal class GnpReadCommand<R> : IGnpReadCommand<R>
     {
-        public VeldazoReadCommand(byte command, byte subCommand, Func<VeldazoPacket, R> deserialize)
+        public GnpReadCommand(byte command, byte subCommand, Func<GnpPacket, R> deserialize)
         {
             Command = command;
             SubCommand = subCommand;
             Deserialize = deserialize;
         }
 
-        public VeldazoReadCommand(Types.VeldazoCommand command, Types.VeldazoSubCommand subCommand,
-            Func<VeldazoPacket, R> deserialize)
+        public GnpReadCommand(Types.GnpCommand command, Types.GnpSubCommand subCommand,
+            Func<GnpPacket, R> deserialize)
             : this((byte) command, (byte) subCommand, deserialize)
         {
         }
@@ -21,6 +21,6 @@ namespace Fenlario.NET.Sdk.VELDAZO.Commands
         public byte Command { get; }
         public byte SubCommand { get; }
 
-        public Func<VeldazoPacket, R> Deserialize { get; }
+        public Func<GnpPacket, R> Deserialize { get; }
     }
 }

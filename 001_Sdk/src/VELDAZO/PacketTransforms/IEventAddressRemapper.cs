@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.VELDAZO.PacketTransforms
+{
+    internal interface IEventAddressRemapper
+    {
+        GnpPacket RemapAddress(GnpPacket packet);
+    }
+}

@@ -1,0 +1,21 @@
+namespace Fenlario.NET.Sdk.VELDAZO.Types
+{
+    /// <summary>
+    /// GNP subcommand numbers; a subcommand is read together with its command.
+    /// </summary>
+    internal enum GnpSubCommand : byte
+    {
+        FactoryDefault = 0x01,
+        Id = 0x02,
+        Type = 0x03,
+        Version = 0x04,
+        Name = 0x05,
+        ExternalSerialNum = 0x06,
+        PrimaryHeadsetType = 0x07,
+        EndConfigMode = 0x08,
+        IdentGetAvailableSoftphones = 0x09,
+        ConfigPreferredSoftphone = 0x0A,
+        EventAttach = 0x0B,
+        EventDetach = 0x0C
+    }
+}

@@ -1,0 +1,7 @@
+namespace Fenlario.NET.Sdk.VELDAZO.Types
+{
+    internal interface IGnpWriteCommand<W> : IGnpCommand
+    {
+        Func<W, byte[]> Serialize { get; }
+    }
+}
