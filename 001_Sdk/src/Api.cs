@@ -63,7 +63,7 @@ namespace Fenlario.NET.Sdk.Core
                     _ = Enum.TryParse(log.Level, true, out LogLevel logLevel);
                     return new LogEvent(log.Message, logLevel, StackLayer.NativeConsole);
                 })
-                .Subscribe(log => this.Logger.Write(log));
+                .Subscribe(log => this.Logger.Write(log), _ => { }); // Transport has logged the fatal error
 
             versionProvider = new VersionProvider(
                 ReadyEvents,

@@ -32,7 +32,7 @@ namespace Fenlario.NET.Sdk.Logging
             this.transport = transport;
             this.logger = logger;
             this.fileSystem = fileSystem;
-            subscription = transport.DeviceConnectorEvents.Subscribe(m=> TryWriteLog("in", m));
+            subscription = transport.DeviceConnectorEvents.Subscribe(m=> TryWriteLog("in", m), _ => { });
             transport.FatalError += Transport_FatalError;
         }
 

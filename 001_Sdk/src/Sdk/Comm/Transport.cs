@@ -126,6 +126,7 @@ namespace Fenlario.NET.Sdk.Comm
                 while (!IsStopping)
                 {
                     var line = await deviceConnector.ReadErrorAsync();
+                    if (line == null) break; // the Device Connector closed its standard error
                     if (!string.IsNullOrEmpty(line))
                     {
                         logger.Write(line, logLevel, StackLayer.NativeConsole);
