@@ -1,0 +1,11 @@
+using System;
+
+namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
+{
+    /// <summary>
+    /// The firmware update could not be started.
+    /// </summary>
+    public class FailedToStartUpdateException : Exception
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
+{
+    /// <summary>
+    /// The device already runs the firmware of the firmware file.
+    /// </summary>
+    public class FirmwareAlreadyUpToDateException : Exception
+    {
+    }
+}

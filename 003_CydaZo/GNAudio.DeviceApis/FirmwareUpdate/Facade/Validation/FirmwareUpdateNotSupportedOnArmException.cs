@@ -1,0 +1,11 @@
+using System;
+
+namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
+{
+    /// <summary>
+    /// Firmware update is not supported on an ARM processor.
+    /// </summary>
+    public class FirmwareUpdateNotSupportedOnArmException : Exception
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
+{
+    /// <summary>
+    /// The firmware file is for another device.
+    /// </summary>
+    public class TargetMismatchException : Exception
+    {
+    }
+}

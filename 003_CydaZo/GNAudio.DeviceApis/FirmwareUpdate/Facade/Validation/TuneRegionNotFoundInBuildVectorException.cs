@@ -1,0 +1,11 @@
+using System;
+
+namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
+{
+    /// <summary>
+    /// The requested tune region is not in the firmware file's build vector.
+    /// </summary>
+    public class TuneRegionNotFoundInBuildVectorException : Exception
+    {
+    }
+}

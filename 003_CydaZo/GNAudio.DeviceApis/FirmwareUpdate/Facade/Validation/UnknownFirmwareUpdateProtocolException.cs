@@ -1,0 +1,11 @@
+using System;
+
+namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
+{
+    /// <summary>
+    /// The firmware update protocol is not known.
+    /// </summary>
+    public class UnknownFirmwareUpdateProtocolException : Exception
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace GNAudio.DeviceApis.FirmwareUpdate
+{
+    /// <summary>
+    /// A firmware update precondition that the device does not satisfy.
+    /// </summary>
+    public enum PreconditionStatusCode
+    {
+        BatteryTooLowForUpdate,
+        ChargingCaseBatteryTooLow,
+        FirmwareUpdateIsNotSupported,
+        HeadsetNotDocked
+    }
+}

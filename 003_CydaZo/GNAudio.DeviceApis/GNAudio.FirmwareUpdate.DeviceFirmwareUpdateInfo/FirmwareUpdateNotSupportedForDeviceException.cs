@@ -1,0 +1,11 @@
+using System;
+
+namespace GNAudio.FirmwareUpdate.DeviceFirmwareUpdateInfo
+{
+    /// <summary>
+    /// The device's firmware cannot be updated.
+    /// </summary>
+    public class FirmwareUpdateNotSupportedForDeviceException : Exception
+    {
+    }
+}
