@@ -63,6 +63,12 @@ namespace Fenlario.DeviceConnector.Stub
                 return;
             }
 
+            if (command == GnpCommand.Setting && node.Settings.ContainsKey(subCommand))
+            {
+                await this.AnswerSetting(node, packet);
+                return;
+            }
+
             var payload = packet.Type == PacketType.Read ? this.Read(node, command, subCommand, packet.Payload) : this.Write(node, command, subCommand, packet.Payload);
             if (payload is NackSubcommand nack)
             {
@@ -135,6 +141,44 @@ namespace Fenlario.DeviceConnector.Stub
                     return null;
                 default:
                     return Enum.IsDefined(command) ? NackSubcommand.UnknownSubCmd : NackSubcommand.UnknownCmd;
+            }
+        }
+
+        /// <summary>
+        /// Reads or writes a setting. A write without payload toggles the setting between 0 and 1; a config-mode
+        /// setting is written only in config mode; a change is announced with a GNP event and, for a setting in
+        /// hidInputs, a HID input report.
+        /// </summary>
+        private async Task AnswerSetting(GnpNode node, GnpPacket packet)
+        {
+            var setting = (GnpSubCommand)packet.SubCommand;
+            var old = node.Settings[setting];
+            if (packet.Type == PacketType.Read)
+            {
+                await this.Reply(packet, packet.Command, packet.SubCommand, [old]);
+                return;
+            }
+
+            if (node.ConfigModeSettings.Contains(setting) && !this.inConfigMode.Contains(node))
+            {
+                await this.Reply(packet, Nack, (byte)NackSubcommand.BadState);
+                return;
+            }
+
+            var value = packet.Payload.Length > 0 ? packet.Payload[0] : (byte)(old == 0 ? 1 : 0);
+            node.Settings[setting] = value;
+            this.connector.Save();
+            await this.Reply(packet, Ack, packet.Command);
+            if (value == old)
+            {
+                return;
+            }
+
+            await this.Send(new GnpPacket(GnpAddress.PcAddr, node.Address, PacketType.Event, packet.Command, packet.SubCommand, [value]));
+            if (node.HidInputs.TryGetValue(setting, out var usage))
+            {
+                var u = usage.Split(':').Select(int.Parse).ToArray();
+                await this.connector.Send(new EventHidInput { Id = this.device.TransportId, UsagePage = u[0], Usage = u[1], Value = [value] });
             }
         }
 

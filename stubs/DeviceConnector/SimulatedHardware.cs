@@ -63,5 +63,20 @@ namespace Fenlario.DeviceConnector.Stub
         public bool Busy { get; set; }
         public List<byte> Softphones { get; set; } = new();
         public byte PreferredSoftphone { get; set; }
+
+        /// <summary>
+        /// Setting values, read and written with GNP command Setting and the setting's subcommand.
+        /// </summary>
+        public Dictionary<GnpSubCommand, byte> Settings { get; set; } = new();
+
+        /// <summary>
+        /// Settings that are written only in config mode.
+        /// </summary>
+        public List<GnpSubCommand> ConfigModeSettings { get; set; } = new();
+
+        /// <summary>
+        /// Settings whose changes are also sent as a HID input report on the usage ("usagePage:usage").
+        /// </summary>
+        public Dictionary<GnpSubCommand, string> HidInputs { get; set; } = new();
     }
 }

@@ -14,6 +14,13 @@ namespace Fenlario.NET.Sdk.ToolsAndHelpers
         /// </summary>
         public ErrorType Type { get; }
 
+        /// <summary>
+        /// Creates an exception of type <see cref="ErrorType.UnexpectedError"/>.
+        /// </summary>
+        protected FenlarioException(string message) : this(message, ErrorType.UnexpectedError)
+        {
+        }
+
         protected FenlarioException(string message, ErrorType type) : base(message)
         {
             this.Type = type;

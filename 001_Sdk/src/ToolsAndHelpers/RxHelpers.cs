@@ -8,7 +8,7 @@ namespace Fenlario.NET.Sdk.ToolsAndHelpers
     /// <summary>
     /// Helpers and extension methods for Rx observables.
     /// </summary>
-    internal static class RxHelpers
+    internal static partial class RxHelpers
     {
         /// <summary>
         /// Defers the factory to subscription time; a synchronous throw in it becomes OnError.

@@ -27,7 +27,7 @@ namespace Fenlario.NET.Sdk.Properties {
             return true;
         }
         public override int GetHashCode() {
-            return 1383783056 + EqualityComparer<IReadOnlyList<PropertyValue>>.Default.GetHashCode(members);
+            return members.Aggregate(1383783056, (hashCode, member) => hashCode * -1521134295 + member.GetHashCode());
         }
         public override string ToString() {
             return "[" + string.Join(", ", members.Select((m) => m.ToString())) + "]";

@@ -46,7 +46,7 @@ namespace Fenlario.NET.Sdk.Properties {
         {
             if (write == null) throw new SdkUsageException("Cannot set property");
             var jsonValue = translator.ToJsonValue(value);
-            valueSchema.ValidateWithException(jsonValue.ToJsonElement(), "Invalid value");
+            valueSchema?.ValidateWithException(jsonValue.ToJsonElement(), "Invalid value");
             var ctx = new Context{
                 { "return", jsonValue }
             };

@@ -42,7 +42,7 @@ namespace Fenlario.NET.Sdk.Properties {
             var mapping = prefix.Aggregate(
                 (IDictionary<string, JsonNode>)this,
                 (mapping, key) => {
-                    if (mapping[key] is IDictionary<string, JsonNode> successor) return successor;
+                    if (mapping.TryGetValue(key, out var next) && next is IDictionary<string, JsonNode> successor) return successor;
                     var reachedPath = prefix.TakeWhile(segment => segment != key).DefaultIfEmpty(TopLevelPath);
                     throw new PropertyValidationException($"Cannot access variable {key} at path {string.Join(".", reachedPath)}.",path);
                 });

@@ -1,8 +1,21 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using Fenlario.NET.Sdk.Core.Types;
+using NuGet.Versioning;
 
 namespace Fenlario.NET.Sdk.Properties {
+    /// <summary>
+    /// Creates property maps from compiled property definitions.
+    /// </summary>
+    public interface IPropertyFactory {
+        SemanticVersion SchemaVersion { get; }
+        IEnumerable<string> PropertyNames { get; }
+        Task<IPropertyMap> CreateProperties(IDevice device, IEnumerable<string> propertyIds = null);
+        Task ReloadDefinition(JsonNode newDeclaration);
+    }
+
     public static class PropertyFactoryExtensions {
         public static async Task ReloadDefinition(this IPropertyFactory factory, Stream definition) {
             var definitionAsJson = JsonNode.Parse(definition);

@@ -7,10 +7,10 @@ namespace Fenlario.NET.Sdk.Properties {
         }
         public JsonNode Value { get; }
         public override bool Equals(PropertyValue other) {
-            return other is JsonPropertyValue json && json.Value.Equals(Value);
+            return other is JsonPropertyValue json && JsonNode.DeepEquals(json.Value, Value);
         }
         public override int GetHashCode() {
-            return Value.GetHashCode();
+            return Value?.GetValueKind().GetHashCode() ?? 0;
         }
         public override string ToString() {
             return Value.ToString();

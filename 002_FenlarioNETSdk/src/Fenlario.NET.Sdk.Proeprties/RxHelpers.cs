@@ -14,6 +14,8 @@ using Json.More;
 using Json.Pointer;
 using Json.Schema;
 using JsonSchema=Json.Schema.JsonSchema;
+using ValidationResults=Json.Schema.EvaluationResults;
+using ValidationOptions=Json.Schema.EvaluationOptions;
 
 namespace Fenlario.NET.Sdk.Properties {
     internal static class StringExtensions {
@@ -27,13 +29,13 @@ namespace Fenlario.NET.Sdk.Properties {
             return items.Where(s => s.NotEmpty());
         }
         public static IEnumerable<ValidationResults> NotEmpty(this IEnumerable<ValidationResults> i) {
-            return i.Where(result => result.Message.NotEmpty());
+            return i.Where(result => result.Message().NotEmpty());
         }
     }
 
     internal static class JsonPointerExtensions {
         public static bool IsInValue(this JsonPointer path) => !path.IsInSchema();
-        public static bool IsInSchema(this JsonPointer path) => path.Source.StartsWith("#/additionalProperties");
+        public static bool IsInSchema(this JsonPointer path) => path.ToString().StartsWith("/additionalProperties");
     }
 
     internal static class JsonElementExtensions {
@@ -55,35 +57,38 @@ namespace Fenlario.NET.Sdk.Properties {
             };
         }
         public static IEnumerable<string> PrefixNotTypeName(this ValidationResults results, JsonSchema schema) {
-            return results.GetNestedResultsWithMessage().Select(child => $"[not {schema.GetTypeNameAt(child.InstanceLocation)}] {child.Message}");
+            return results.GetNestedResultsWithMessage().Select(child => $"[not {schema.GetTypeNameAt(child.InstanceLocation)}] {child.Message()}");
         }
         public static IEnumerable<string> FilterMessagesOnTypeName(this ValidationResults results, string typeName, JsonSchema schema) {
-            var relevant = results.NestedResults
+            var relevant = results.Details
                 .Where((nested) => schema.GetTypeNameAt(nested.InstanceLocation) == typeName)
                 .SelectMany(nested => nested.GetNestedResultsWithMessage())
-                .Select(nested => nested.Message);
+                .Select(nested => nested.Message());
             if (!relevant.Any()) return new[] { $"type_name \"{typeName}\" not found in the schema" };
             return relevant;
         }
         public static string GetErrorMessage(this ValidationResults results, JsonSchema schema, JsonElement value, int indentLevel = 0) {
             if (results.IsValid) return "";
             if (!results.IsLastBeforeSchema()) return JoinMessages("",
-                from child in results.NestedResults
+                from child in results.Details
                 select child.GetErrorMessage(schema,value,indentLevel+1), indentLevel+1);
             var typeName = value.GetTypeNameAt(results.InstanceLocation);
             var prefix = results.MakePrefix(typeName);
             var msgs = (typeName != null)
                 ? results.FilterMessagesOnTypeName(typeName,schema)
                 : results.PrefixNotTypeName(schema);
-            var content = new[] { results.Message }.Concat(msgs.Select(msg => "- " + msg));
+            var content = new[] { results.Message() }.Concat(msgs.Select(msg => "- " + msg));
             return JoinMessages(prefix, content, indentLevel+1);
         }
         public static IEnumerable<ValidationResults> GetNestedResultsWithMessage(this ValidationResults results) {
-            return new[] { results }.Concat(results.NestedResults.SelectMany(nested => nested.GetNestedResultsWithMessage())).NotEmpty();
+            return new[] { results }.Concat(results.Details.SelectMany(nested => nested.GetNestedResultsWithMessage())).NotEmpty();
         }
 
         public static bool IsLastBeforeSchema(this ValidationResults results) {
-            return results.InstanceLocation.IsInValue() && results.NestedResults.All(child => child.InstanceLocation.IsInSchema());
+            return results.InstanceLocation.IsInValue() && results.Details.All(child => child.InstanceLocation.IsInSchema());
+        }
+        public static string Message(this ValidationResults results) {
+            return results.Errors == null ? null : string.Join("; ", results.Errors.Values);
         }
         static string MakePrefix(this ValidationResults results, string typeName) {
             var parts = new[] { $@"{results.InstanceLocation}", typeName != null ? "type_name:" + typeName : "" };
@@ -95,8 +100,8 @@ namespace Fenlario.NET.Sdk.Properties {
         // json document 
         public static JsonElement?  ElemAt(this JsonSchema schema, JsonPointer path) {
             var result = schema.ToJsonElement();
-            var segments = from segment in path.Segments
-                                                        select JsonPointer.Parse('/'+segment.Source);
+            var segments = from segment in path
+                                                        select JsonPointer.Create(segment);
             var toConsume = new Stack<JsonPointer>(segments.Reverse());
 
             do {
@@ -104,7 +109,7 @@ namespace Fenlario.NET.Sdk.Properties {
                 var newElem  = nextPath.Evaluate(result);
                 if (newElem == null) return null;
                 result = (JsonElement)newElem;
-                if (nextPath.Source.EndsWith("$ref")) {
+                if (nextPath.ToString().EndsWith("$ref")) {
                     var refPath  = JsonPointer.Parse(result.GetString());
                     result =  schema.ResolveRef(refPath);
                 }
@@ -119,9 +124,9 @@ namespace Fenlario.NET.Sdk.Properties {
         public static JsonElement ResolveRef(this JsonSchema schema, JsonPointer path) {
             return (JsonElement)path.Evaluate(schema.ToJsonElement());
         }
-        public static ValidationOptions validationOptions = new ValidationOptions { OutputFormat = OutputFormat.Detailed };
+        public static ValidationOptions validationOptions = new ValidationOptions { OutputFormat = OutputFormat.Hierarchical };
         public static void ValidateWithException(this JsonSchema schema, JsonElement value, string prefix = "Invalid JSON value") {
-            var validationResult = schema.Validate(value, validationOptions);
+            var validationResult = schema.Evaluate(value, validationOptions);
             if (!validationResult.IsValid) 
                 throw new Core.SdkUsageException(prefix + ": " + validationResult.GetErrorMessage(schema,value));
         }

@@ -12,6 +12,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Types
         Status = 0x05,
         Log = 0x06,
         SoftphoneSys = 0x07,
-        DeviceEvent = 0x08
+        DeviceEvent = 0x08,
+        Setting = 0x09
     }
 }

@@ -16,6 +16,9 @@ namespace Fenlario.NET.Sdk.VELDAZO.Types
         IdentGetAvailableSoftphones = 0x09,
         ConfigPreferredSoftphone = 0x0A,
         EventAttach = 0x0B,
-        EventDetach = 0x0C
+        EventDetach = 0x0C,
+        Sidetone = 0x0D,
+        Language = 0x0E,
+        MicMute = 0x0F
     }
 }

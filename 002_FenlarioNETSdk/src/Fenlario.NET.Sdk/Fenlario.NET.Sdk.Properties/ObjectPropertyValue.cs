@@ -57,8 +57,7 @@ namespace Fenlario.NET.Sdk.Properties
         public override int GetHashCode()
         {
             var hashCode = 697861432;
-            hashCode = hashCode * -1521134295 + EqualityComparer<IDictionary<string, ObjectProperty>>.Default.GetHashCode(properties);
-            hashCode = hashCode * -1521134295 + EqualityComparer<IEnumerable<ObjectProperty>>.Default.GetHashCode(Properties);
+            hashCode = hashCode * -1521134295 + Properties.Sum(property => (long) property.GetHashCode()).GetHashCode();
             return hashCode;
         }
 

@@ -1,4 +1,5 @@
 using Fenlario.NET.Sdk.Core;
+using System;
 using System.IO;
 using System.Reflection;
 
@@ -17,7 +18,7 @@ namespace Fenlario.NET.Sdk.Properties
 
         private static string GetFilePath(string defaultFile, string environmentVariable)
         {
-            string location = null;
+            string location = Environment.GetEnvironmentVariable(environmentVariable);
 
             return location ?? Path.Combine(GetAssemblyPath(), defaultFile);
         }

@@ -44,7 +44,7 @@ namespace Fenlario.NET.Sdk.Properties.Compiler
                 subscription => operationCompiler.CompileSequenceLazy(subscription.AsArray()),
                 EmptyOperation.Instance);
             IOperation process = operationCompiler.CompileSequenceLazy(
-                eventDefinition["process"]!.AsArray());
+                eventDefinition.GetRequiredProperty("process").AsArray());
 
             return new EventOperation(subscribe, process);
         }

@@ -67,7 +67,7 @@ namespace Fenlario.NET.Sdk.Properties.Converters
                         $"\nConversion failed to find field '{fieldName}' in '{value}'.",srcJson);
                 }
                 
-                if (d.ToString().Equals("0"))
+                if (d[fieldName] is null)
                 {
                     throw new PropertyValidationException(
                         $"\nConversion encountered empty value '{value}', at fieldName '{fieldName}'.",srcJson);

@@ -38,22 +38,22 @@ namespace Fenlario.NET.Sdk.Properties.Converters
 
         private static NullableNode Bytes2Int(byte[] buf, bool signed, bool isLittleEndian)
         {
-            int value = 0;
+            long value = 0;
             var i = 0;
             for (var n = buf.Length; i < n; ++i)
             {
-                value |= buf[isLittleEndian ? i : (n - 1 - i)] << (8 * i);
+                value |= (long) buf[isLittleEndian ? i : (n - 1 - i)] << (8 * i);
             }
 
-            if (signed && ((value & (1 << ((i * 8) - 1))) != 0))
+            if (signed && ((value & (1L << ((i * 8) - 1))) != 0))
             {
-                for (; i < 4; ++i)
+                for (; i < 8; ++i)
                 {
-                    value |= 0xFF << (i * 8);
+                    value |= 0xFFL << (i * 8);
                 }
             }
 
-            return signed ? (NullableNode) value : (uint) value;
+            return signed ? (NullableNode) value : (ulong) value;
         }
 
         private static byte[] Int2Bytes(long v, int nBytes, bool isLittleEndian) 

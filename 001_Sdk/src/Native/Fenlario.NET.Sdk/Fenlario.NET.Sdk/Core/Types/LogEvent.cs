@@ -12,5 +12,6 @@ namespace Fenlario.NET.Sdk.Core.Types
     {
         NativeConsole,
         NetLib,
+        Sdk,
     }
 }
