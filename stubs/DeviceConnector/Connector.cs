@@ -66,7 +66,7 @@ namespace Fenlario.DeviceConnector.Stub
         /// <summary>
         /// Writes the devices' state back to the simulated-hardware file.
         /// </summary>
-        public void Save() => this.hardware.Save(this.path);
+        public void Save(SimulatedDevice device) => SimulatedHardware.Save(this.path, device.Owner ?? device);
 
         public Task Send(EventBase evt) => this.port.Write(evt);
 
@@ -82,7 +82,7 @@ namespace Fenlario.DeviceConnector.Stub
             await this.Attach(device);
         }
 
-        private async Task Attach(SimulatedDevice device)
+        public async Task Attach(SimulatedDevice device)
         {
             var usages = new List<HidUsageDto>(device.Usages);
             lock (this.hardware)
@@ -107,11 +107,21 @@ namespace Fenlario.DeviceConnector.Stub
             {
                 TransportId = device.TransportId,
                 Vid = device.Vid,
-                Pid = device.Pid,
+                Pid = device.FirmwareUpdateMode ? device.Nodes[0].DfuPid : device.Pid,
                 Name = device.Name,
                 SerialNumber = device.SerialNumber,
                 Descriptor = usages
             });
+        }
+
+        public Task Detach(SimulatedDevice device)
+        {
+            lock (this.hardware)
+            {
+                this.gnpDevices.Remove(device.TransportId);
+            }
+
+            return this.port.Write(new EventDetach { Id = device.TransportId });
         }
 
         private GnpDevice Device(string transportId) => this.gnpDevices.GetValueOrDefault(transportId);
@@ -140,8 +150,9 @@ namespace Fenlario.DeviceConnector.Stub
 
         private Task SetFeature(ActionSetHidFeature set)
         {
-            this.hardware.Devices.Single(d => d.TransportId == set.Id).Features[FeatureKey(set.UsagePage, set.Usage)] = set.Value;
-            this.Save();
+            var device = this.hardware.Devices.Single(d => d.TransportId == set.Id);
+            device.Features[FeatureKey(set.UsagePage, set.Usage)] = set.Value;
+            this.Save(device);
             return Task.CompletedTask;
         }
 

@@ -9,7 +9,7 @@ namespace Fenlario.DeviceConnector.Stub
     /// <summary>
     /// Answers the GNP packets sent to a simulated device's nodes with HID input reports.
     /// </summary>
-    internal class GnpDevice
+    internal partial class GnpDevice
     {
         private const byte Ack = 0xFF;
         private const byte Nack = 0xFE;
@@ -40,7 +40,8 @@ namespace Fenlario.DeviceConnector.Stub
 
         private async Task Answer(GnpPacket packet)
         {
-            var node = this.device.Nodes.FirstOrDefault(n => n.Address == packet.Destination);
+            // A hub attached on its own in firmware-update mode is the only node on its connection.
+            var node = this.device.Owner != null ? this.Primary : this.device.Nodes.FirstOrDefault(n => n.Address == packet.Destination);
             var command = (GnpCommand)packet.Command;
             var subCommand = (GnpSubCommand)packet.SubCommand;
 
@@ -81,6 +82,12 @@ namespace Fenlario.DeviceConnector.Stub
             else
             {
                 await this.Reply(packet, Ack, packet.Command);
+                if (this.afterReply is { } next)
+                {
+                    this.afterReply = null;
+                    _ = next();
+                }
+
                 if (command == GnpCommand.EnterConfig && subCommand == GnpSubCommand.EndConfigMode && this.inConfigMode.Remove(node))
                 {
                     _ = this.Reboot(node);
@@ -122,7 +129,7 @@ namespace Fenlario.DeviceConnector.Stub
                 case (GnpCommand.SoftphoneSys, GnpSubCommand.ConfigPreferredSoftphone):
                     return new[] { node.PreferredSoftphone };
                 default:
-                    return Enum.IsDefined(command) ? NackSubcommand.UnknownSubCmd : NackSubcommand.UnknownCmd;
+                    return this.ReadFirmwareUpdate(node, command, subCommand) ?? (Enum.IsDefined(command) ? NackSubcommand.UnknownSubCmd : NackSubcommand.UnknownCmd);
             }
         }
 
@@ -131,13 +138,18 @@ namespace Fenlario.DeviceConnector.Stub
         /// </summary>
         private object Write(GnpNode node, GnpCommand command, GnpSubCommand subCommand, byte[] value)
         {
+            if (command == GnpCommand.FirmwareUpdate)
+            {
+                return this.WriteFirmwareUpdate(node, subCommand, value);
+            }
+
             switch (command, subCommand)
             {
                 case (GnpCommand.EnterConfig, GnpSubCommand.EndConfigMode):
                     return this.inConfigMode.Contains(node) ? null : NackSubcommand.BadState;
                 case (GnpCommand.SoftphoneSys, GnpSubCommand.ConfigPreferredSoftphone) when value.Length == 1:
                     node.PreferredSoftphone = value[0];
-                    this.connector.Save();
+                    this.connector.Save(this.device);
                     return null;
                 default:
                     return Enum.IsDefined(command) ? NackSubcommand.UnknownSubCmd : NackSubcommand.UnknownCmd;
@@ -167,7 +179,7 @@ namespace Fenlario.DeviceConnector.Stub
 
             var value = packet.Payload.Length > 0 ? packet.Payload[0] : (byte)(old == 0 ? 1 : 0);
             node.Settings[setting] = value;
-            this.connector.Save();
+            this.connector.Save(this.device);
             await this.Reply(packet, Ack, packet.Command);
             if (value == old)
             {

@@ -1,13 +1,13 @@
 // Stand-in for the Fenlario Device Connector, the native program the SDK spawns. It speaks the SDK's
 // device-connector protocol on stdin/stdout and simulates the devices of one simulated-hardware file
-// (the first argument, else simulated-hardware.json beside this program).
+// (the first argument, else simulated-hardware.json; a relative path is taken beside this program).
 using Fenlario.DeviceConnector.Stub;
 using Fenlario.NET.Sdk.DeviceConnector.Protocol;
 using Fenlario.NET.Sdk.DeviceConnector.Protocol.Actions;
 using Fenlario.NET.Sdk.DeviceConnector.Protocol.Events;
 using Fenlario.NET.Sdk.DeviceConnector.Protocol.Port;
 
-var path = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "simulated-hardware.json");
+var path = Path.Combine(AppContext.BaseDirectory, args.Length > 0 ? args[0] : "simulated-hardware.json");
 var port = new StreamProtocolPort<ActionBase, EventBase>(
     new StreamReader(Console.OpenStandardInput()),
     new StreamWriter(Console.OpenStandardOutput()),

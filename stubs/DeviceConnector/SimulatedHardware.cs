@@ -1,5 +1,6 @@
 // Stand-in for the Fenlario Device Connector: the simulated-hardware file it reads and writes back.
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using Fenlario.NET.Sdk.Core.Types;
 using Fenlario.NET.Sdk.DeviceConnector.Protocol.Events;
@@ -27,7 +28,20 @@ namespace Fenlario.DeviceConnector.Stub
         public static SimulatedHardware Load(string path) =>
             JsonSerializer.Deserialize<SimulatedHardware>(File.ReadAllText(path), Options);
 
-        public void Save(string path) => File.WriteAllText(path, JsonSerializer.Serialize(this, Options));
+        /// <summary>
+        /// Writes the device's entry back to the file, leaving the entries other programs edit as they are.
+        /// </summary>
+        public static void Save(string path, SimulatedDevice device)
+        {
+            lock (Options)
+            {
+                var file = JsonNode.Parse(File.ReadAllText(path))!;
+                var devices = file["devices"]!.AsArray();
+                var index = devices.Select((d, i) => (d, i)).First(x => (string)x.d!["transportId"] == device.TransportId).i;
+                devices[index] = JsonSerializer.SerializeToNode(device, Options);
+                File.WriteAllText(path, file.ToJsonString(Options));
+            }
+        }
     }
 
     /// <summary>
@@ -45,6 +59,23 @@ namespace Fenlario.DeviceConnector.Stub
         public List<HidUsage> Usages { get; set; } = new();
         public Dictionary<string, int> Features { get; set; } = new();
         public List<GnpNode> Nodes { get; set; } = new();
+
+        /// <summary>
+        /// Attached in firmware-update mode (with the first node's DFU PID), waiting for a firmware image.
+        /// </summary>
+        public bool FirmwareUpdateMode { get; set; }
+
+        /// <summary>
+        /// The device whose entry is written back in place of this one (a hub attached on its own in firmware-update mode).
+        /// </summary>
+        [JsonIgnore]
+        public SimulatedDevice Owner { get; set; }
+
+        /// <summary>
+        /// Fields other programs keep in the entry (the PanaCast camera's), written back unchanged.
+        /// </summary>
+        [JsonExtensionData]
+        public Dictionary<string, JsonElement> Other { get; set; }
     }
 
     /// <summary>
@@ -63,6 +94,16 @@ namespace Fenlario.DeviceConnector.Stub
         public bool Busy { get; set; }
         public List<byte> Softphones { get; set; } = new();
         public byte PreferredSoftphone { get; set; }
+        public int DfuPid { get; set; }
+        public List<byte> Protocols { get; set; } = new();
+        public bool CameraBusy { get; set; }
+
+        /// <summary>
+        /// Battery levels in percent and whether the headset is docked; absent on a device without them.
+        /// </summary>
+        public byte? Battery { get; set; }
+        public byte? ChargingCaseBattery { get; set; }
+        public bool? Docked { get; set; }
 
         /// <summary>
         /// Setting values, read and written with GNP command Setting and the setting's subcommand.

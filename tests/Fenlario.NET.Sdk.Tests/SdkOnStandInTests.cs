@@ -65,7 +65,8 @@ public class SdkOnStandInTests
             Assert.Empty(below); // without DebugLogging only errors are logged
         }
 
-        using var api = StandIn.Create(new Config(appId: "my-app") { DebugLogging = true });
+        var hardware = StandIn.CopyHardware();
+        using var api = StandIn.Create(new Config(appId: "my-app") { DebugLogging = true }, hardware);
         var log = new ConcurrentQueue<LogEvent>();
         api.LogEvents.Subscribe(log.Enqueue);
         var fatal = new TaskCompletionSource();
@@ -76,7 +77,7 @@ public class SdkOnStandInTests
         Assert.Contains(log, e => e.Message == "Fenlario.NET.Sdk is initializing...");
         Assert.Contains(log, e => e.Level == LogLevel.Warning && e.Message.StartsWith("No PartnerKey provided."));
 
-        StandIn.KillConnector();
+        StandIn.KillConnector(hardware);
         await fatal.Task.WaitAsync(StandIn.Timeout);
     }
 

@@ -41,9 +41,13 @@ internal static class StandIn
         }
     }
 
-    public static void KillConnector()
+    /// <summary>
+    /// Ends the stand-in that simulates the given hardware file, and no other test's.
+    /// </summary>
+    public static void KillConnector(string hardware)
     {
-        foreach (var process in Process.GetProcessesByName("fenlario-device-connector"))
+        foreach (var process in Process.GetProcessesByName("fenlario-device-connector")
+                     .Where(p => File.ReadAllText($"/proc/{p.Id}/cmdline").Contains(hardware)))
         {
             process.Kill();
         }

@@ -5,5 +5,10 @@ namespace GNAudio.DeviceApis.FirmwareUpdate
     /// </summary>
     public enum FirmwareUpdateProtocolId
     {
+        /// <summary>The image is sent over GNP to the device attached by USB in firmware-update mode.</summary>
+        UsbGnp = 1,
+
+        /// <summary>The image is sent over GNP through the dongle to the headset behind it.</summary>
+        OverTheAir = 2
     }
 }

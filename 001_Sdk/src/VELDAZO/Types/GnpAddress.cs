@@ -12,6 +12,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Types
         CradleAddr = 0x04,
         HsCradleAddr = 0x05,
         HsBtUsbAddr = 0x06,
+        DeskHub = 0x07,
         Mobile = 0x0A
     }
 }

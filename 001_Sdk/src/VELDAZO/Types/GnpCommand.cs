@@ -13,6 +13,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Types
         Log = 0x06,
         SoftphoneSys = 0x07,
         DeviceEvent = 0x08,
-        Setting = 0x09
+        Setting = 0x09,
+        FirmwareUpdate = 0x10
     }
 }

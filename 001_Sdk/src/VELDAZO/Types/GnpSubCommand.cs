@@ -19,6 +19,17 @@ namespace Fenlario.NET.Sdk.VELDAZO.Types
         EventDetach = 0x0C,
         Sidetone = 0x0D,
         Language = 0x0E,
-        MicMute = 0x0F
+        MicMute = 0x0F,
+        Busy = 0x20,
+        CameraBusy = 0x21,
+        Battery = 0x22,
+        ChargingCaseBattery = 0x23,
+        Docked = 0x24,
+        DfuPid = 0x25,
+        Protocols = 0x26,
+        EnterUpdateMode = 0x27,
+        ImageStart = 0x28,
+        ImageData = 0x29,
+        ImageEnd = 0x2A
     }
 }

@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class DowngradeNotAllowedException : Exception
     {
+        public DowngradeNotAllowedException(string message)
+            : base(message)
+        {
+        }
     }
 }

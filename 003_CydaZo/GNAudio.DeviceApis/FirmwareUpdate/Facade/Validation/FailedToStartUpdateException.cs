@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class FailedToStartUpdateException : Exception
     {
+        public FailedToStartUpdateException(string message)
+            : base(message)
+        {
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class FirmwareAlreadyUpToDateException : Exception
     {
+        public FirmwareAlreadyUpToDateException(string message)
+            : base(message)
+        {
+        }
     }
 }

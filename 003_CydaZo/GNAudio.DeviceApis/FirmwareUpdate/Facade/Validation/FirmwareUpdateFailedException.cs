@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class FirmwareUpdateFailedException : Exception
     {
+        public FirmwareUpdateFailedException(string message)
+            : base(message)
+        {
+        }
     }
 }

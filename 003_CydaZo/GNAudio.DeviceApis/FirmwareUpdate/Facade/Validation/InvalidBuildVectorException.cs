@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class InvalidBuildVectorException : Exception
     {
+        public InvalidBuildVectorException(string message)
+            : base(message)
+        {
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class LanguageNotFoundInBuildVectorException : Exception
     {
+        public LanguageNotFoundInBuildVectorException(string message)
+            : base(message)
+        {
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class RegionNotFoundInBuildVectorException : Exception
     {
+        public RegionNotFoundInBuildVectorException(string message)
+            : base(message)
+        {
+        }
     }
 }

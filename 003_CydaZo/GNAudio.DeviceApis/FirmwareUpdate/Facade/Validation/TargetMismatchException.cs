@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class TargetMismatchException : Exception
     {
+        public TargetMismatchException(string message)
+            : base(message)
+        {
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class TuneRegionNotFoundInBuildVectorException : Exception
     {
+        public TuneRegionNotFoundInBuildVectorException(string message)
+            : base(message)
+        {
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Validation
     /// </summary>
     public class UnknownFirmwareUpdateProtocolException : Exception
     {
+        public UnknownFirmwareUpdateProtocolException(string message)
+            : base(message)
+        {
+        }
     }
 }

@@ -1,0 +1,15 @@
+namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Devices
+{
+    /// <summary>
+    /// Chooses the firmware updater for a device and firmware update protocol.
+    /// </summary>
+    public interface IFirmwareUpdaterFactory
+    {
+        /// <exception cref="Validation.UnknownFirmwareUpdateProtocolException">The protocol cannot update the device.</exception>
+        IFirmwareUpdater GetFirmwareUpdater(IDevice device, string firmwareFile, FirmwareUpdateProtocolId protocolId);
+
+        IFirmwareUpdater GetFirmwareUpdater(IRecoverableDevice device, string firmwareFile, FirmwareUpdateProtocolId protocolId);
+
+        IFirmwareUpdater GetOverTheAirFirmwareUpdater(IDevice parent, string firmwareFile, IOtaDevice child, FirmwareUpdateProtocolId protocolId);
+    }
+}
