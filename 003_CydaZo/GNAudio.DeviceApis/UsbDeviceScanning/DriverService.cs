@@ -1,10 +1,18 @@
 namespace GNAudio.DeviceApis.UsbDeviceScanning
 {
     /// <summary>
-    /// Devices are reached through the Fenlario Device Connector, which needs no driver installation.
+    /// Devices come through the Fenlario Device Connector, which needs no driver; a device that has attached is
+    /// being installed until the SDK has detected it.
     /// </summary>
     internal class DriverService : IDriverService
     {
-        public bool IsDriverInstallationInProgress() => false;
+        private readonly FenlarioDeviceSession session;
+
+        public DriverService(FenlarioDeviceSession session)
+        {
+            this.session = session;
+        }
+
+        public bool IsDriverInstallationInProgress() => this.session.IsDetectionPending();
     }
 }

@@ -71,6 +71,11 @@ namespace GNAudio.DeviceApis.UsbDeviceScanning
             return null;
         }
 
+        /// <summary>
+        /// Whether a GNP connection is attached that the SDK has not yet made a device of.
+        /// </summary>
+        internal bool IsDetectionPending() => IsDetectionPending(this.api.Value);
+
         internal static bool SupportsGnp(EventAttach attach) => HidDescriptor.From(attach).SupportsGnp();
 
         public void Dispose()
@@ -90,6 +95,13 @@ namespace GNAudio.DeviceApis.UsbDeviceScanning
             this.lastChange = DateTime.UtcNow;
             this.Settle(sdk);
             return sdk;
+        }
+
+        private bool IsDetectionPending(IApi sdk)
+        {
+            var devices = sdk.CurrentDevices;
+            return !this.attached.Values.Where(SupportsGnp)
+                .All(a => devices.Any(d => d.CurrentConnections.Any(c => c.Id.TransportId == a.TransportId)));
         }
 
         private void Track(EventBase evt)
@@ -117,10 +129,7 @@ namespace GNAudio.DeviceApis.UsbDeviceScanning
             var deadline = DateTime.UtcNow + SettleTimeout;
             while (DateTime.UtcNow < deadline)
             {
-                var devices = sdk.CurrentDevices;
-                var detected = this.attached.Values.Where(SupportsGnp)
-                    .All(a => devices.Any(d => d.CurrentConnections.Any(c => c.Id.TransportId == a.TransportId)));
-                if (detected && DateTime.UtcNow - this.lastChange > QuietTime)
+                if (!IsDetectionPending(sdk) && DateTime.UtcNow - this.lastChange > QuietTime)
                 {
                     return;
                 }
