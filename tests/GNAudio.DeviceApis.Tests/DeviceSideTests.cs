@@ -181,6 +181,6 @@ public sealed class DeviceSideTests : IDisposable, IProgressMonitor
             .CheckFirmwareUpdatePreconditions();
 
         Assert.Equal(new[] { PreconditionStatusCode.BatteryTooLowForUpdate }, ota.MissingPreconditions);
-        Assert.Equal(new[] { PreconditionStatusCode.FirmwareUpdateIsNotSupported }, usb.MissingPreconditions);
+        Assert.Equal(new[] { PreconditionStatusCode.ProtocolNotSupported }, usb.MissingPreconditions);
     }
 }

@@ -8,6 +8,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate
         BatteryTooLowForUpdate,
         ChargingCaseBatteryTooLow,
         FirmwareUpdateIsNotSupported,
-        HeadsetNotDocked
+        HeadsetNotDocked,
+
+        /// <summary>The device does not offer the firmware update protocol asked for.</summary>
+        ProtocolNotSupported
     }
 }

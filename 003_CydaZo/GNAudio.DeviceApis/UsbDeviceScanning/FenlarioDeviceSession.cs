@@ -16,7 +16,7 @@ namespace GNAudio.DeviceApis.UsbDeviceScanning
     /// </summary>
     public sealed class FenlarioDeviceSession : IDisposable
     {
-        private static readonly TimeSpan QuietTime = TimeSpan.FromMilliseconds(700);
+        private static readonly TimeSpan QuietTime = TimeSpan.FromMilliseconds(1500);
         private static readonly TimeSpan SettleTimeout = TimeSpan.FromSeconds(15);
 
         private readonly Lazy<IApiInternal> api;

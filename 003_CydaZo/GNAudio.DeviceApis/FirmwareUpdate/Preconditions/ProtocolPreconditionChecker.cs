@@ -33,7 +33,7 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Preconditions
             var missing = new List<PreconditionStatusCode>();
             if (!this.protocolSupported)
             {
-                missing.Add(PreconditionStatusCode.FirmwareUpdateIsNotSupported);
+                missing.Add(PreconditionStatusCode.ProtocolNotSupported);
             }
 
             if (this.Read(FirmwareUpdateCommands.Battery) is < MinimumBatteryLevel)

@@ -4,9 +4,6 @@ using System.IO;
 using GNAudio.DeviceApis.FirmwareUpdate.Facade.FirmwareUpdateInfo;
 using GNAudio.DeviceApis.GnProtocol;
 using GNAudio.DeviceApis.UsbDeviceInformation;
-using CydaZo.Devices.FieldTest;
-using CydaZo.UI;
-using CydaZo.UI.TextFormatting;
 
 namespace CydaZo.Configuration
 {
@@ -15,6 +12,6 @@ namespace CydaZo.Configuration
 		public string FirmwareUpdateInfoPath { get; } = Path.Combine(UserDataPath, "FirmwareUpdateInfo");
 
 		public static string UserDataPath =
-		Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Fenlario\CydaZo");
+		Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Fenlario", "CydaZo");
 	}
 }
