@@ -8,8 +8,8 @@ namespace Fenlario.NET.Sdk.Properties.Converters
     {
         public JsonNode? Deserialize(BinaryReader bytes)
         {
-            throw new UnexpectedException("Cannot deserialize to empty. " +
-                                          "You are probably missing a converter declaration " +
+            throw new UnexpectedException("Cannot deserialize to empty." +
+                                          "You are probably missing a converter declaration" +
                                           "in your property declaration");
         }
 

@@ -5,6 +5,6 @@ namespace Fenlario.NET.Sdk.Properties.Gnp
 {
     internal static class JsonExtensions
     {
-        public static GnpAddress ToGnpAddress(this JsonNode value) => (GnpAddress)checked((byte)(int)value);
+        public static GnpAddress ToGnpAddress(this JsonNode value) => (GnpAddress)(byte)(int)value;
     }
 }

@@ -45,7 +45,7 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade
         /// <summary>
         /// The normal-mode product id of the device the firmware must be built for.
         /// </summary>
-        internal static ProductId TargetProductId(IUpdateableDevice device) => device switch
+        private static ProductId TargetProductId(IUpdateableDevice device) => device switch
         {
             UsbUpdatableDevice usb => usb.FwuDevice.NormalModeProductId,
             OtaUpdatableDevice ota => ota.ParentDevice.GetProductId(Address.HS1),

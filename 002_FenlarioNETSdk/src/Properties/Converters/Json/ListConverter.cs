@@ -69,7 +69,7 @@ namespace Fenlario.NET.Sdk.Properties.Converters
             }
             catch (System.InvalidOperationException)
             {
-                throw new PropertyValidationException("Node was not a JSON array", jsonSrc);
+                throw new PropertyValidationException("Node was not a JSON object", jsonSrc);
             }
 
             if (isLengthPrefixed)
