@@ -169,6 +169,10 @@ public sealed class ProgramTests : IDisposable
         var (exit, output) = this.cydaZo.Run("-p 245D -p 2467 -f " + evolve);
         Assert.Equal((int)ExitCode.AmbiguousDeviceIds, exit);
         Assert.EndsWith("100%  failed\n", output);
+
+        this.Restart(devices => devices[1]!["nodes"]![1]!["battery"] = 15);
+        Assert.Equal((int)ExitCode.BatteryLevelTooLowForOtaUpdate, this.cydaZo.Run("-p 2465 -f " + this.cydaZo.Firmware(9317, "2.0.0")).ExitCode);
+        Assert.Equal("1.9.0", (string)this.Node(1, 1)["firmwareVersion"]);
     }
 
     [Fact]

@@ -10,6 +10,9 @@ namespace GNAudio.DeviceApis.FirmwareUpdate.Facade.Devices
 
         IFirmwareUpdater GetFirmwareUpdater(IRecoverableDevice device, string firmwareFile, FirmwareUpdateProtocolId protocolId);
 
+        /// <exception cref="Validation.BatteryTooLowForOtaUpdateException">The headset's battery is too low.</exception>
+        /// <exception cref="Validation.ChargingCaseBatteryLevelTooLowException">The charging case's battery is too low.</exception>
+        /// <exception cref="Validation.HeadsetNotDockedException">The headset is not docked.</exception>
         IFirmwareUpdater GetOverTheAirFirmwareUpdater(IDevice parent, string firmwareFile, IOtaDevice child, FirmwareUpdateProtocolId protocolId);
     }
 }
