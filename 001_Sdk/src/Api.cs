@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Concurrency;
+using System.Reactive.Subjects;
 using System.Threading.Tasks;
 
 using Fenlario.NET.Sdk.Core.Types;
@@ -19,6 +20,7 @@ namespace Fenlario.NET.Sdk.Core
         private readonly VersionProvider versionProvider;
         private readonly IDeviceDetector theDeviceDetector;
         private readonly ICollection<IBackgroundService> backgroundServices;
+        private readonly IConnectableObservable<EventReady> readyEvents;
 
         private static readonly TimeSpan DeviceConnectorReadyTimeout = TimeSpan.FromSeconds(20);
 
@@ -53,7 +55,8 @@ namespace Fenlario.NET.Sdk.Core
                                                                 .ObserveOn(ThreadPoolScheduler.Instance);
 
             this.theDeviceDetector = deviceDetector;
-            this.ReadyEvents = GetReadyEvents(this.Transport).ObserveOn(ThreadPoolScheduler.Instance);
+            this.readyEvents = GetReadyEvents(this.Transport);
+            this.ReadyEvents = this.readyEvents.ObserveOn(ThreadPoolScheduler.Instance);
             this.backgroundServices = backgroundServices;
 
             this.eventSubscription = this.Transport.DeviceConnectorEvents
@@ -95,11 +98,12 @@ namespace Fenlario.NET.Sdk.Core
                 this.Logger.Write($"Fenlario SDK version: {GetSdkVersion()} | Fenlario Device Connector version: {deviceConnVersion}", LogLevel.Info, StackLayer.NetLib);
             });
 
+            this.readyEvents.Connect(); // the ready timeout counts from here
             this.Transport.Start();
             await ReadyEvents.FirstAsync();
         }
 
-        private static IObservable<EventReady> GetReadyEvents(ITransport transport)
+        private static IConnectableObservable<EventReady> GetReadyEvents(ITransport transport)
         {
             var readyEvents = transport.DeviceConnectorEvents
                         .OfType<Fenlario.NET.Sdk.DeviceConnector.Protocol.Events.EventReady>()
@@ -111,8 +115,6 @@ namespace Fenlario.NET.Sdk.Core
                         .Timeout(DeviceConnectorReadyTimeout)
                         .FirstAsync()
                         .PublishLast();
-
-            readyEvents.Connect();
 
             return readyEvents;
         }

@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Fenlario.NET.Sdk.Core;
 using Fenlario.NET.Sdk.Core.Types;
+using Fenlario.NET.Sdk.Modules.CallControl.CallLock;
 using Fenlario.NET.Sdk.ToolsAndHelpers;
 using Xunit;
 
@@ -38,6 +39,14 @@ public class CoreRulesTests
         Assert.Throws<InitException>(() => validator.ValidateAppId("my app"));
         Assert.Throws<InitException>(() => validator.ValidateAppName("Café"));
         Assert.Throws<InitException>(() => validator.ValidateAppName("-My App"));
+    }
+
+    [Fact]
+    public async Task CallLockOnADeviceWithoutConnectionsIsRefused()
+    {
+        var device = new Device(null, 0x0B0E, 9201, "HS65-000123", "Evolve 65", DeviceType.Headset, null, Observable.Never<IConnectionInternal>(), NullLogger.Instance);
+
+        Assert.False(await new DeviceCallLock(null, device, NullLogger.Instance).TryTakeCallLock().Timeout(StandIn.Timeout));
     }
 
     [Fact]

@@ -1,7 +1,12 @@
+using System.Reactive;
+using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Reactive.Threading.Tasks;
 using Fenlario.NET.Sdk.Comm;
+using Fenlario.NET.Sdk.ConnectionDetection;
 using Fenlario.NET.Sdk.Core;
 using Fenlario.NET.Sdk.VELDAZO;
+using Fenlario.NET.Sdk.VELDAZO.Serialization;
 using Fenlario.NET.Sdk.VELDAZO.Types;
 using Xunit;
 
@@ -39,6 +44,43 @@ public class GnpTests
     }
 
     [Fact]
+    public void ReportsMakeUpPacketsAndTheirEndIsPassedOn()
+    {
+        var reports = new Subject<HidReport>();
+        var packets = new List<GnpPacket>();
+        var completed = false;
+        reports.InputFilter().Subscribe(packets.Add, () => completed = true);
+        var packet = new GnpPacket(GnpAddress.PcAddr, GnpAddress.Hs1Addr, PacketType.Reply, 1, 2, Enumerable.Range(0, 34).Select(i => (byte)i).ToArray());
+
+        foreach (var report in GnpPacketSerializer.Serialize(packet).Chunk(16))
+        {
+            reports.OnNext(new HidReport { UsagePage = 0xFF00, Usage = 1, Values = report });
+        }
+        reports.OnCompleted();
+
+        Assert.Equal(packet, Assert.Single(packets));
+        Assert.True(completed);
+    }
+
+    [Fact]
+    public void LengthPrefixedListEndsAtItsLength()
+    {
+        var reply = new GnpPacket(GnpAddress.PcAddr, GnpAddress.Hs1Addr, PacketType.Reply, 1, 2, new byte[] { 2, 7, 8, 9 });
+
+        Assert.Equal(new byte[] { 7, 8 }, ListSerialization.ParseList(b => b)(reply));
+    }
+
+    [Fact]
+    public async Task ARequestWhoseDispatchFailsFailsItsCaller()
+    {
+        var io = new HidGnpIo("t1", new RecordingHidChannel(), new HidUsage(0xFF00, 1, ReportType.Output, HidValueType.Absolute, 16), NullLogger.Instance);
+        using var queue = new GnpQueue(io, new FailingGnpLock(), new ConnectedMonitor());
+        var request = new GnpPacket(GnpAddress.Hs1Addr, GnpAddress.PcAddr, PacketType.Read, 1, 2, new byte[0]);
+
+        await Assert.ThrowsAsync<IOException>(() => queue.SendRead(request).Timeout(TimeSpan.FromSeconds(5)).ToTask());
+    }
+
+    [Fact]
     public void NackMapsToItsException()
     {
         var expected = new Dictionary<NackSubcommand, Type>
@@ -56,6 +98,19 @@ public class GnpTests
             Assert.IsType(type, exception);
             Assert.Equal(nack, exception.SubCommand);
         }
+    }
+
+    private sealed class FailingGnpLock : IGnpLock
+    {
+        public IObservable<string> AcquireGnpLock(string transportId) => throw new NotSupportedException();
+        public void ReleaseGnpLock(string transportId, string token) => throw new NotSupportedException();
+        public Task<IDisposable> CreateGnpLockContext(string transportId) => Task.FromException<IDisposable>(new IOException("HID output failed"));
+    }
+
+    private sealed class ConnectedMonitor : IDisconnectMonitor
+    {
+        public bool IsDisconnected => false;
+        public IObservable<Unit> Disconnect => Observable.Never<Unit>();
     }
 
     private sealed class RecordingHidChannel : IHidChannel

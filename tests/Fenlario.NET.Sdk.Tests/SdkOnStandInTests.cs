@@ -1,10 +1,13 @@
 using System.Collections.Concurrent;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
+using System.Text.Json.Nodes;
 using Fenlario.NET.Sdk.Core;
 using Fenlario.NET.Sdk.Core.Types;
 using Fenlario.NET.Sdk.DeviceModeling;
 using Fenlario.NET.Sdk.Maintenance;
+using Fenlario.NET.Sdk.Modules.CallControl.DeviceInit;
+using Fenlario.NET.Sdk.VELDAZO.Types;
 using Xunit;
 
 namespace Fenlario.NET.Sdk.Tests;
@@ -46,6 +49,7 @@ public class SdkOnStandInTests
     public async Task ReportsReadinessAndVersions()
     {
         using var api = StandIn.Create();
+        await Task.Delay(TimeSpan.FromSeconds(21)); // the connector's ready timeout counts from Start
         await api.Start();
 
         var ready = await api.ReadyEvents.FirstAsync();
@@ -112,6 +116,25 @@ public class SdkOnStandInTests
 
         Assert.Equal((9201, new Version(1, 4, 2), DeviceType.Headset, (byte)3), (model.ProductId, model.FirmwareVersion, model.Variant.Type, model.Variant.Id));
         Assert.Null(await provider.GetDeviceModelParameters(devices.Single(d => d.Name == "Fenlario Speak Basic")));
+    }
+
+    [Fact]
+    public async Task TelephonyIsNotSetWhenNoAvailableSoftphoneGivesIt()
+    {
+        var hardware = StandIn.CopyHardware();
+        JsonNode Node() => JsonNode.Parse(File.ReadAllText(hardware))!["devices"]![0]!["nodes"]![0]!;
+        var json = JsonNode.Parse(File.ReadAllText(hardware))!;
+        json["devices"]![0]!["nodes"]![0]!["softphones"] = new JsonArray(0); // Generic: no GN telephony
+        json["devices"]![0]!["nodes"]![0]!["preferredSoftphone"] = 2;
+        File.WriteAllText(hardware, json.ToJsonString());
+        using var api = StandIn.Create(hardware: hardware);
+        await api.Start();
+        var headset = (IConnectionInternal)(await Devices(api)).Single(d => d.SerialNumber == "HS65-000123").CurrentConnections.Single();
+
+        var set = await TelephonyUsagePageSelector.SetDefaultTelephonyFeature(headset.HidChannel, headset.GnpChannel, GnpAddress.Hs1Addr).Timeout(StandIn.Timeout);
+
+        Assert.False(set);
+        Assert.Equal(2, (int)Node()["preferredSoftphone"]!);
     }
 
     [Fact]

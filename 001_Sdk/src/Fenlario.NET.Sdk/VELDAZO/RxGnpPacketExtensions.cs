@@ -37,7 +37,7 @@ namespace Fenlario.NET.Sdk.VELDAZO
                         return Observable.Return(packet);
                     }
 
-                    return Observable.Never<GnpPacket>();
+                    return Observable.Empty<GnpPacket>();
                 })
                 .Share();
 

@@ -106,6 +106,7 @@ internal class GnpQueue : IGnpQueue, IDisposable
             catch (Exception e)
             {
                 this.logger?.WriteException(e, StackLayer.NetLib);
+                (dispatch as PacketWithReplyRequest)?.Fail(e);
             }
         }
 

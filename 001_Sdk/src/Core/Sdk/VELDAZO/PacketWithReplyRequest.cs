@@ -55,6 +55,11 @@ internal class PacketWithReplyRequest : PacketDispatchRequest
         this.replyHandle.TrySetResult(reply);
     }
 
+    internal void Fail(Exception exception)
+    {
+        this.replyHandle.TrySetException(exception);
+    }
+
     internal Task<GnpPacket?> GetReplyAsync(CancellationToken cancellationToken = default)
     {
         cancellationToken.Register(() =>

@@ -13,7 +13,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
             => veldazo =>
             {
                 CheckLength(veldazo);
-                return veldazo.Payload.Skip(1).Select(convert).ToList();
+                return veldazo.Payload.Skip(1).Take(veldazo.Payload[0]).Select(convert).ToList();
             };
 
         public static void CheckLength(byte[] bytes, byte? minimumLength = null)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Reactive;
 using System.Reactive.Linq;
+using Fenlario.NET.Sdk.Core;
 using Fenlario.NET.Sdk.Core.Types;
 using Fenlario.NET.Sdk.VELDAZO;
 using Fenlario.NET.Sdk.VELDAZO.Types;
@@ -42,6 +43,11 @@ namespace Fenlario.NET.Sdk.ConnectionDetection
                 return Observable.Empty<IConnectionEvent>();
             }
             
+            if (existingConnections.ContainsKey(new ChildConnectionId((RootConnectionId) parentEvent.Connection.Id, childAddress)))
+            {
+                return Observable.Empty<IConnectionEvent>();
+            }
+
             var childConnection = connectionFactory.CreateChildConnection(parentEvent.Connection, childAddress);
             if (!existingConnections.TryAdd(childConnection.Id, childConnection))
             {

@@ -7,7 +7,7 @@ namespace Fenlario.NET.Sdk.Core
     {
         public SemanticVersion Parse(string versionString)
         {
-            var prereleaseParts = versionString.Split('-');
+            var prereleaseParts = versionString.Split('-', 2);
             var major = string.Join(".", prereleaseParts[0].Split('.').Take(3));
             versionString = major;
             if (prereleaseParts.Length > 1)

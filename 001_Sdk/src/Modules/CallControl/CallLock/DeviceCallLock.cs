@@ -92,6 +92,7 @@ namespace Fenlario.NET.Sdk.Modules.CallControl.CallLock
                     lockHeldSubj.OnNext(true);
                     return true;
                 })
+                .DefaultIfEmpty(false) // no connections to lock
                 .ShareLast();
 
             // After we've got our initial lock result, we want to listen for new connections being added and so on to maintain the lock alive

@@ -70,13 +70,13 @@ namespace Fenlario.NET.Sdk.Core
 
         public override string ToString()
         {
-            var str = $"{{ (Id: {Id}), (Device.Id: {Device.Id}), (Type: {Type})";
+            var str = $"{{ (Id: {Id}), (Device.Id: {Device?.Id}), (Type: {Type})";
             if (ParentConnection != null)
             {
                 str += $", (ParentConnection: {ParentConnection})";
             }
 
-            str += " }}";
+            str += " }";
             return str;
         }
 

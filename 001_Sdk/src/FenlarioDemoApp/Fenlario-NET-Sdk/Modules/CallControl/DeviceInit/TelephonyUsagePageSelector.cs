@@ -72,9 +72,10 @@ namespace Fenlario.NET.Sdk.Modules.CallControl.DeviceInit
             var setValidPrefSoftphone = Observable.Defer(() =>
                 gnpChannel.Read<List<DevicePreferredSoftphone>>(GnpCommands.GnpAvailableSoftphones, primaryAddress)
                     .Select(availableSoftphonesList =>
-                        availableSoftphonesList.Find(x => hidStateBySoftphone[x] == desiredState))
-                    .Select((softphoneWithMatchingWorkingState) =>
-                        gnpChannel.Write(GnpCommands.GnpPreferredSoftphone, softphoneWithMatchingWorkingState,
+                        availableSoftphonesList.Cast<DevicePreferredSoftphone?>().FirstOrDefault(x => hidStateBySoftphone[x.Value] == desiredState))
+                    .Select((softphoneWithMatchingWorkingState) => softphoneWithMatchingWorkingState == null
+                        ? Observable.Return(false)
+                        : gnpChannel.Write(GnpCommands.GnpPreferredSoftphone, softphoneWithMatchingWorkingState.Value,
                             primaryAddress))
                     .Switch()
                     .Catch(Observable.Return(false))
