@@ -121,7 +121,8 @@ public class PropertyModuleOnStandInTests
         using var _ = api;
         var busy = await (await module.CreatePropertyFactory()).CreateProperties(api.CurrentDevices.Single(d => d.SerialNumber == "HS85-000789"));
         var broken = await (await module.CreatePropertyFactoryFromText(
-            "{ \"x\": { \"read\": [ { \"typeName\": \"gnpRead\", \"command\": 3, \"subcommand\": 4, \"convert\": { \"typeName\": \"skip\", \"byteCount\": \"two\" } } ] } }"))
+            "{ \"x\": { \"read\": [ { \"typeName\": \"gnpRead\", \"command\": 3, \"subcommand\": 4, \"convert\": { \"typeName\": \"skip\", \"byteCount\": \"two\" } } ] }, "
+            + "\"y\": { \"read\": [ { \"typeName\": \"gnpRead\", \"command\": 9, \"subcommand\": 13, \"convert\": { \"typeName\": \"list\", \"fixedLength\": 1, \"convert\": { \"typeName\": \"match\", \"value\": 9 } } } ] } }"))
             .CreateProperties(map.Device);
 
         await Assert.ThrowsAnyAsync<FenlarioException>(() => map["language"].Set(German)); // outside config mode
@@ -132,6 +133,7 @@ public class PropertyModuleOnStandInTests
         await Assert.ThrowsAsync<SdkUsageException>(() => map["firmwareVersion"].Set(German));
         await Assert.ThrowsAsync<SdkUsageException>(() => map["sidetone"].Execute());
         await Assert.ThrowsAsync<PropertyValidationException>(() => broken["x"].Get());
+        Assert.Null(await broken["y"].Get()); // the device's value does not match
     }
 
     [Fact]
@@ -161,6 +163,7 @@ public class PropertyModuleOnStandInTests
         Assert.Equal(Make(), Make());
         Assert.Equal(Make().GetHashCode(), Make().GetHashCode());
         Assert.NotEqual(Make(), new ArrayPropertyValue(new JsonPropertyValue(JsonValue.Create("a"))));
+        Assert.Equal("null", new JsonPropertyValue(null).ToString());
     }
 }
 

@@ -18,8 +18,10 @@ namespace Fenlario.NET.Sdk.Properties {
 
     public static class PropertyFactoryExtensions {
         public static async Task ReloadDefinition(this IPropertyFactory factory, Stream definition) {
-            var definitionAsJson = JsonNode.Parse(definition);
-            definition.Dispose();
+            JsonNode definitionAsJson;
+            using (definition) {
+                definitionAsJson = JsonNode.Parse(definition);
+            }
             await factory.ReloadDefinition(definitionAsJson);
         }
         public static async Task ReloadDefinitionFromText(this IPropertyFactory factory, string definition) {

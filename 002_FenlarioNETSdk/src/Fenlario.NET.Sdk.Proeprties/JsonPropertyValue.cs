@@ -13,7 +13,7 @@ namespace Fenlario.NET.Sdk.Properties {
             return Value?.GetValueKind().GetHashCode() ?? 0;
         }
         public override string ToString() {
-            return Value.ToString();
+            return Value?.ToString() ?? "null";
         }
     }
 }

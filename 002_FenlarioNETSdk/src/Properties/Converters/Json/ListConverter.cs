@@ -43,6 +43,7 @@ namespace Fenlario.NET.Sdk.Properties.Converters
             while (!buffer.IsEmpty() && !(expectedCount.HasValue && count == expectedCount.Value))
             {
                 var value = converter.Deserialize(buffer);
+                if (value == null) return null;
                 // Read a clone as we don't want the root to be owned by multiple parents
                 list.Add(JsonNode.Parse(value.ToJsonString()));
                 if (expectedCount != null)
