@@ -85,7 +85,8 @@ namespace GNAudio.CommandLineParser
                 return default;
             }
 
-            var commandType = this.commands.FirstOrDefault(c => new CommandSettings(c).RequiredOptionsAreIn(args)) ?? this.defaultCommand;
+            var commandType = this.commands.FirstOrDefault(c => new CommandSettings(c).RequiredOptionsAreIn(args)) ?? this.defaultCommand
+                ?? throw new MissingParameterException("the required option of a command");
             var settings = new CommandSettings(commandType);
             settings.Parse(args);
 

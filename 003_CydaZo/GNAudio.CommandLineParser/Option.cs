@@ -82,7 +82,7 @@ namespace GNAudio.CommandLineParser
 
             if (type.IsEnum)
             {
-                if (Enum.TryParse(type, value, true, out var member))
+                if (Enum.TryParse(type, value, true, out var member) && Enum.IsDefined(type, member))
                 {
                     return member;
                 }

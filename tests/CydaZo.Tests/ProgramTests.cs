@@ -69,7 +69,7 @@ public sealed class ProgramTests : IDisposable
     public void MatchListsTheMatchingDevicesOrTheConflict()
     {
         Assert.Equal((0, " - Fenlario Link 370\n"), this.cydaZo.Run("-match -p 245D"));
-        Assert.Equal((0, "Error: The provided device identification parameters are in conflict with each other.\n"),
+        Assert.Equal((35, "Error: The provided device identification parameters are in conflict with each other.\n"),
             this.cydaZo.Run("-match -p 2467 -esn LINK370-0001"));
     }
 
@@ -77,6 +77,7 @@ public sealed class ProgramTests : IDisposable
     public void FirmwareVersionOfTheHeadsetBehindTheDongle()
     {
         Assert.Equal((0, "1.9.0\n"), this.cydaZo.Run("-firmwareversion -p 2465"));
+        Assert.Equal(8, this.cydaZo.Run("-firmwareversion -p 9999").ExitCode); // NoMatchingDeviceAttached
     }
 
     [Fact]

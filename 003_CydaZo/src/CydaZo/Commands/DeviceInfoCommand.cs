@@ -42,11 +42,13 @@ namespace CydaZo.Commands
             catch (DeviceMatchingException e)
             {
                 Console.WriteLine($"Error: {e.Message}");
+                return ExitCodeExceptionMapping.GetExitCode(e);
             }
             catch (Exception e)
             {
                 Console.WriteLine("An unexpected error occurred");
                 logger.LogError(e, "An unexpected error occurred: " + e.Message);
+                return ExitCodeExceptionMapping.GetExitCode(e);
             }
 
             return ExitCode.Success;

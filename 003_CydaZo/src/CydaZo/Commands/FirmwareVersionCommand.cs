@@ -30,6 +30,7 @@ namespace CydaZo.Commands
             {
                 Console.WriteLine("An unexpected error occurred");
                 logger.LogError(e, "An unexpected error occurred: " + e.Message);
+                return ExitCodeExceptionMapping.GetExitCode(e);
             }
 
             return ExitCode.Success;

@@ -16,6 +16,7 @@ namespace CydaZo.Configuration
         public int TuneRegion { get; set; }
         
         [Parameter(new[] { "tunelang" })]
+        [NumberStyle(NumberStyles.HexNumber)]
         public int TuneLanguageCode { get; set; }
     }
 }

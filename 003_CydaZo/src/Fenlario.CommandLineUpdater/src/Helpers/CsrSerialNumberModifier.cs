@@ -135,6 +135,10 @@ namespace CydaZo.Helpers
                                     {
                                         deviceInNormalModeUnderUpdate = device;
                                     }
+                                    else
+                                    {
+                                        device.Dispose();
+                                    }
                                 }
                                 else
                                 {

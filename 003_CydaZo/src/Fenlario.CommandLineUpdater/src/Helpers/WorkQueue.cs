@@ -82,7 +82,7 @@ namespace CydaZo.Helpers
 
             while (actionQueue.Count != 0)
             {
-                actionQueue.Take();
+                actionQueue.TryTake(out _);
             }
         }
     }
