@@ -42,11 +42,20 @@ foreach (var device in gnpDevices)
     {
         Console.WriteLine($"{device.Name} has no sidetone: {e.Message}");
     }
+    catch (TimeoutException)
+    {
+        Console.WriteLine($"{device.Name}: the watcher did not see the sidetone change");
+    }
 }
 
 if (args.Length > 0)
 {
-    var device = api.CurrentDevices.Single(d => d.SerialNumber == args[0]);
+    var device = api.CurrentDevices.SingleOrDefault(d => d.SerialNumber == args[0]);
+    if (device == null)
+    {
+        Console.WriteLine($"{args[0]} was not rebooted: no attached device has that serial number");
+        return;
+    }
     var removed = api.DeviceRemoved.FirstAsync(d => d.SerialNumber == args[0]).ToTask();
     var added = api.DeviceAdded.FirstAsync(d => d.SerialNumber == args[0]).ToTask();
     try
