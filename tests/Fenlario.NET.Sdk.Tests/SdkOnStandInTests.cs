@@ -122,19 +122,19 @@ public class SdkOnStandInTests
     public async Task TelephonyIsNotSetWhenNoAvailableSoftphoneGivesIt()
     {
         var hardware = StandIn.CopyHardware();
-        JsonNode Node() => JsonNode.Parse(File.ReadAllText(hardware))!["devices"]![0]!["nodes"]![0]!;
+        static JsonNode Headset(JsonNode json) => json["devices"]![0]!["nodes"]![0]!;
         var json = JsonNode.Parse(File.ReadAllText(hardware))!;
-        json["devices"]![0]!["nodes"]![0]!["softphones"] = new JsonArray(0); // Generic: no GN telephony
-        json["devices"]![0]!["nodes"]![0]!["preferredSoftphone"] = 2;
+        Headset(json)["softphones"] = new JsonArray(0); // Generic: no GN telephony
+        Headset(json)["preferredSoftphone"] = 2;
         File.WriteAllText(hardware, json.ToJsonString());
         using var api = StandIn.Create(hardware: hardware);
         await api.Start();
-        var headset = (IConnectionInternal)(await Devices(api)).Single(d => d.SerialNumber == "HS65-000123").CurrentConnections.Single();
+        var connection = (IConnectionInternal)(await Devices(api)).Single(d => d.SerialNumber == "HS65-000123").CurrentConnections.Single();
 
-        var set = await TelephonyUsagePageSelector.SetDefaultTelephonyFeature(headset.HidChannel, headset.GnpChannel, GnpAddress.Hs1Addr).Timeout(StandIn.Timeout);
+        var set = await TelephonyUsagePageSelector.SetDefaultTelephonyFeature(connection.HidChannel, connection.GnpChannel, GnpAddress.Hs1Addr).Timeout(StandIn.Timeout);
 
         Assert.False(set);
-        Assert.Equal(2, (int)Node()["preferredSoftphone"]!);
+        Assert.Equal(2, (int)Headset(JsonNode.Parse(File.ReadAllText(hardware))!)["preferredSoftphone"]!);
     }
 
     [Fact]
