@@ -31,7 +31,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Commands
             GnpPreferredSoftphone =
                 new GnpReadWriteCommand<DevicePreferredSoftphone, DevicePreferredSoftphone>(GnpCommand.SoftphoneSys,
                     GnpSubCommand.ConfigPreferredSoftphone,
-                    veldazo => (DevicePreferredSoftphone) veldazo.Payload[0],
+                    packet => (DevicePreferredSoftphone) packet.Payload[0],
                     softphone => new[] {(byte) softphone});
     }
 }

@@ -31,13 +31,13 @@ namespace Fenlario.NET.Sdk.VELDAZO.PacketTransforms
 
         private static bool IsBadEvent(GnpPacket ev)
         {
-            var veldazoCommand = (GnpCommand) ev.Command;
-            var veldazoSubCommand = (GnpSubCommand) ev.SubCommand;
+            var command = (GnpCommand) ev.Command;
+            var subCommand = (GnpSubCommand) ev.SubCommand;
             
-            switch (veldazoCommand)
+            switch (command)
             {
-                case GnpCommand.Status when veldazoSubCommand == GnpSubCommand.Type:
-                case GnpCommand.Log when veldazoSubCommand == GnpSubCommand.Id && ev.Payload.FirstOrDefault() == MuteStateEventId:
+                case GnpCommand.Status when subCommand == GnpSubCommand.Type:
+                case GnpCommand.Log when subCommand == GnpSubCommand.Id && ev.Payload.FirstOrDefault() == MuteStateEventId:
                     return true;
                 default:
                     return false;

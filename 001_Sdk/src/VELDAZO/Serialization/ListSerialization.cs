@@ -10,10 +10,10 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
     internal static class ListSerialization
     {
         public static Func<GnpPacket, List<T>> ParseList<T>(Func<byte, T> convert)
-            => veldazo =>
+            => packet =>
             {
-                CheckLength(veldazo);
-                return veldazo.Payload.Skip(1).Take(veldazo.Payload[0]).Select(convert).ToList();
+                CheckLength(packet);
+                return packet.Payload.Skip(1).Take(packet.Payload[0]).Select(convert).ToList();
             };
 
         public static void CheckLength(byte[] bytes, byte? minimumLength = null)

@@ -6,7 +6,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
 {
     internal static class StringSerialization
     {
-        public static string ParseLengthPrefixedString(GnpPacket veldazo) => ParseLengthPrefixedString(veldazo.Payload);
+        public static string ParseLengthPrefixedString(GnpPacket packet) => ParseLengthPrefixedString(packet.Payload);
 
         public static string ParseLengthPrefixedString(byte[] data)
         {
@@ -29,7 +29,7 @@ namespace Fenlario.NET.Sdk.VELDAZO.Serialization
             return Encoding.UTF8.GetString(filteredBytes);
         }
 
-        public static string ParseNullTerminatedString(GnpPacket veldazo) => ParseNullTerminatedString(veldazo.Payload);
+        public static string ParseNullTerminatedString(GnpPacket packet) => ParseNullTerminatedString(packet.Payload);
 
         public static byte[] SerializeLengthPrefixedString(string data)
         {

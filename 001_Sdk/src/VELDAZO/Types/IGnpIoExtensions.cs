@@ -5,10 +5,10 @@ namespace Fenlario.NET.Sdk.VELDAZO.Types
 {
     internal static class IGnpIoExtensions
     {
-        public static IObservable<GnpPacket> GetEvents(this IGnpIo veldazoIo) =>
-            veldazoIo.Input.Where(packet => packet.Type == PacketType.Event);
+        public static IObservable<GnpPacket> GetEvents(this IGnpIo gnpIo) =>
+            gnpIo.Input.Where(packet => packet.Type == PacketType.Event);
 
-        public static IObservable<GnpPacket> GetReplies(this IGnpIo veldazoIo) =>
-            veldazoIo.Input.Where(packet => packet.Type == PacketType.Reply);
+        public static IObservable<GnpPacket> GetReplies(this IGnpIo gnpIo) =>
+            gnpIo.Input.Where(packet => packet.Type == PacketType.Reply);
     }
 }
