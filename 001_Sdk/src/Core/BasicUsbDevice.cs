@@ -102,7 +102,7 @@ namespace Fenlario.NET.Sdk.Core
 
         public string SerialNumber => string.Empty;
 
-        public DeviceType Type => VendorId == 0x0B0E ? DeviceType.AnyGn : DeviceType.Any;
+        public DeviceType Type => VendorId == Core.VendorId.Fenlario ? DeviceType.AnyGn : DeviceType.Any;
 
         public IObservable<IConnection> ConnectionAdded => InternalConnectionAdded;
 

@@ -30,7 +30,7 @@ internal static class GnpPacketParser
         var command = bytes[4];
         var packetLength = PacketLengthFromAttr(bytes[3]);
         var subCommand = packetLength > 5 ? bytes[5] : (byte)0;
-        var payload = 6 <= packetLength ? bytes.GetRange(6, packetLength - 6).ToArray() : [];
+        var payload = LengthBytes <= packetLength ? bytes.GetRange(LengthBytes, packetLength - LengthBytes).ToArray() : [];
         return new GnpPacket(dst, src, type, command, subCommand, payload, seqNo);
     }
 }

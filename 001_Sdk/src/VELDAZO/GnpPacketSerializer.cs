@@ -9,7 +9,7 @@ internal static class GnpPacketSerializer
     private static int AttrFromTypeAndPayloadLength(PacketType type, int length)
     {
         // The six header bytes are added to attributes length
-        return ((int)type << 6) + (length + 6);
+        return ((int)type << GnpPacketParser.LengthBits) + (length + GnpPacketParser.LengthBytes);
     }
 
     public static byte[] Serialize(GnpPacket packet)

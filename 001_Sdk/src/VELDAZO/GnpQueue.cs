@@ -38,12 +38,12 @@ internal class GnpQueue : IGnpQueue, IDisposable
         this.workQueue.Writer.TryWrite(new PacketDispatchRequest(packet));
     }
 
-    public IObservable<GnpPacket> SendWrite(GnpPacket packet, int timeoutMs = 2500)
+    public IObservable<GnpPacket> SendWrite(GnpPacket packet, int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs)
     {
         return Observable.FromAsync(() => this.SendWithReply(PacketWithReplyRequest.FromWrite(packet, timeoutMs)));
     }
 
-    public IObservable<GnpPacket> SendRead(GnpPacket packet, int timeoutMs = 2500)
+    public IObservable<GnpPacket> SendRead(GnpPacket packet, int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs)
     {
         return Observable.FromAsync(() => this.SendWithReply(PacketWithReplyRequest.FromRead(packet, timeoutMs)));
     }
@@ -90,7 +90,7 @@ internal class GnpQueue : IGnpQueue, IDisposable
 
     private bool ReplyIndicatesDisconnect(GnpPacket reply)
     {
-        return reply.SubCommand == 0xF4 && this.disconnectMonitor.IsDisconnected;
+        return reply.SubCommand == (byte)NackSubcommand.TransmitFailed && this.disconnectMonitor.IsDisconnected;
     }
 
     private async Task StartQueueProcessor(CancellationToken cancellationToken)

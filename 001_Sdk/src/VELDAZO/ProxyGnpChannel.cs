@@ -45,7 +45,7 @@ namespace Fenlario.NET.Sdk.VELDAZO
                 .Switch()
                 .ObserveOn(ThreadPoolScheduler.Instance);
 
-        public IObservable<TRead> Read<TRead>(IGnpReadCommand<TRead> read, GnpAddress destination, int timeoutMs = 2500) =>
+        public IObservable<TRead> Read<TRead>(IGnpReadCommand<TRead> read, GnpAddress destination, int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs) =>
             RxHelpers.FailAsync(() =>
             {
                 var channel = SelectChannel(destination);
@@ -53,7 +53,7 @@ namespace Fenlario.NET.Sdk.VELDAZO
             });
 
         public IObservable<TRead> ReadWithParams<TRead, TParam>(IGnpReadWriteCommand<TRead, TParam> readWrite,
-            TParam value, GnpAddress destination, int timeoutMs = 2500)
+            TParam value, GnpAddress destination, int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs)
         {
             var channel = SelectChannel(destination);
             return channel.ReadWithParams(readWrite, value, destination, timeoutMs);
@@ -66,7 +66,7 @@ namespace Fenlario.NET.Sdk.VELDAZO
         }
 
         public IObservable<bool> Write<TWrite>(IGnpWriteCommand<TWrite> write, TWrite value, GnpAddress destination,
-            int timeoutMs = 2500)
+            int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs)
         {
             var channel = SelectChannel(destination);
             return channel.Write(write, value, destination, timeoutMs);

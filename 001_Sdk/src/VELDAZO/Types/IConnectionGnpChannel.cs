@@ -7,13 +7,13 @@ namespace Fenlario.NET.Sdk.VELDAZO.Types
     {
         IObservable<GnpPacket> Events { get; }
 
-        IObservable<TRead> Read<TRead>(IGnpReadCommand<TRead> read, GnpAddress destination, int timeoutMs = 2500);
+        IObservable<TRead> Read<TRead>(IGnpReadCommand<TRead> read, GnpAddress destination, int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs);
 
         IObservable<TRead> ReadWithParams<TRead, TWrite>(IGnpReadWriteCommand<TRead, TWrite> readWrite, TWrite value,
-            GnpAddress destination, int timeoutMs = 2500);
+            GnpAddress destination, int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs);
 
         IObservable<bool> Write<TWrite>(IGnpWriteCommand<TWrite> write, TWrite value, GnpAddress destination,
-            int timeoutMs = 2500);
+            int timeoutMs = ConnectionGnpChannel.DefaultRequestTimeoutMs);
 
         void SendEvent<TEvent>(IGnpWriteCommand<TEvent> ev, TEvent value, GnpAddress destination);
     }

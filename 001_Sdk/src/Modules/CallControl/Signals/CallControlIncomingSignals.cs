@@ -46,7 +46,7 @@ namespace Fenlario.NET.Sdk.Modules.CallControl.Signals
                 }).Share();
 
 
-            int[] validWhenInFocus = new[] {32, 36};
+            int[] validWhenInFocus = new[] {(int)SignalType.HookSwitch, (int)SignalType.Redial};
 
             var sourceWhenFocus = source
                 .TakeWhileObservable(isSoftphoneInFocus) // softphone is in focus
