@@ -21,8 +21,7 @@ internal static class GnpCommands
         new GnpReadCommand<DeviceType>(GnpCommand.GetConfig, GnpSubCommand.Type, packet =>
         {
             ListSerialization.CheckLength(packet, 2);
-            var deviceType = (DeviceType)packet.Payload[1];
-            return deviceType;
+            return (DeviceType)packet.Payload[1];
         });
 
     public static readonly IGnpReadWriteCommand<string, GnpAddress> GnpExternalSerialNumber =

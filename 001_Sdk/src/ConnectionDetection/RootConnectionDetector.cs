@@ -52,8 +52,7 @@ internal class RootConnectionDetector : IRootConnectionDetector
                 return new BasicUsbDeviceConnectionEvent(connection, attach.Vid, attach.Pid, attach.Name);
             }
 
-            var connectionEvent = await CreateConnectionEvent(attach, connection);
-            return connectionEvent;
+            return await CreateConnectionEvent(attach, connection);
         }
         catch (DeviceDisconnectedException ex)
         {

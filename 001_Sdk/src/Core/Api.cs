@@ -105,7 +105,7 @@ namespace Fenlario.NET.Sdk.Core
 
         private static IConnectableObservable<EventReady> GetReadyEvents(ITransport transport)
         {
-            var readyEvents = transport.DeviceConnectorEvents
+            return transport.DeviceConnectorEvents
                         .OfType<Fenlario.NET.Sdk.DeviceConnector.Protocol.Events.EventReady>()
                         .Select(dto => new EventReady
                         {
@@ -115,8 +115,6 @@ namespace Fenlario.NET.Sdk.Core
                         .Timeout(DeviceConnectorReadyTimeout)
                         .FirstAsync()
                         .PublishLast();
-
-            return readyEvents;
         }
         public void Dispose()
         {

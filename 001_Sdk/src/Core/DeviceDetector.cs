@@ -34,7 +34,7 @@ namespace Fenlario.NET.Sdk.Core
                 group detection.connectionEvent by detection.deviceId;
 
             var deviceObservables = deviceConnectionEvents.SelectMany(connectionGroup =>
-                (from evt in (IObservable<IConnectionEvent>)connectionGroup
+                (from evt in connectionGroup
                     where !deviceCollection.Contains(connectionGroup.Key)
                     select CreateDevice(connectionGroup.Key, evt, connectionGroup))
                 .Do(device =>
@@ -113,10 +113,9 @@ namespace Fenlario.NET.Sdk.Core
             IObservable<IConnectionEvent> eventsForDevice,
             IConnectionInternal initialConnection)
         {
-            var connectionsForDevice = eventsForDevice
+            return eventsForDevice
                 .Select(evt => evt.Connection)
                 .StartWith(initialConnection);
-            return connectionsForDevice;
         }
 
         private IObservable<IDeviceComponentGnpChannel> GnpAddressesForDevice(

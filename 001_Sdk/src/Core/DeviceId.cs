@@ -13,9 +13,7 @@ namespace Fenlario.NET.Sdk.Core
         internal DeviceId(int vendorId, params string[] serialNumbers)
         {
             Array.Sort(serialNumbers, StringComparer.OrdinalIgnoreCase);
-            var id = $"{vendorId:X4}:{string.Join(":", serialNumbers)}";
-
-            Id = id;
+            Id = $"{vendorId:X4}:{string.Join(":", serialNumbers)}";
         }
 
         [DotNetCoverageIgnore]

@@ -50,8 +50,7 @@ namespace Fenlario.NET.Sdk.Core
             var powerResumeEventHandler = new PowerResumeEventHandler(deviceDetector.DeviceObservables, powerChangeDetector);
 
             var backgroundServices = new IBackgroundService[] { powerResumeEventHandler };
-            var api = new Api(deviceDetector, transport, backgroundServices, logger, config);
-            return api;
+            return new Api(deviceDetector, transport, backgroundServices, logger, config);
         }
 
         private static IDeviceConnectorLocator CreateDeviceConnectorLocator(DeviceConnectorConfiguration config)
@@ -85,9 +84,7 @@ namespace Fenlario.NET.Sdk.Core
             var childConnectionDetectorFactory = new ChildConnectionDetectorFactory(connectionEventFactory, connectionFactory);
             var connectionDetector = new ConnectionDetector(rootConnectionDetector, childConnectionDetectorFactory);
 
-            var deviceDetector = new DeviceDetector(connectionDetector, logger);
-
-            return deviceDetector;
+            return new DeviceDetector(connectionDetector, logger);
         }
     }
 }

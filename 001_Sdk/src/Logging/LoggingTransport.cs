@@ -106,8 +106,7 @@ namespace Fenlario.NET.Sdk.Logging
         private JsonNode? GetJsonMessage<T>(T? message)
         {
             var json = JsonSerializer.Serialize(message, message!.GetType(), JsonOptions);
-            var result = JsonNode.Parse(json);
-            return result;
+            return JsonNode.Parse(json);
         }
 
         public void Dispose()

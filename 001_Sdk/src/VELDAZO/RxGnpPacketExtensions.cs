@@ -24,11 +24,10 @@ namespace Fenlario.NET.Sdk.VELDAZO
 
             var buffer = new GnpPacketBuffer();
 
-            var observable = packets
+            return packets
                 .SelectMany(report =>
                 {
-                    byte[] values = report.Values;
-                    buffer.AppendData(values.ToList());
+                    buffer.AppendData(report.Values.ToList());
 
                     if (buffer.HasFullPacket())
                     {
@@ -40,8 +39,6 @@ namespace Fenlario.NET.Sdk.VELDAZO
                     return Observable.Empty<GnpPacket>();
                 })
                 .Share();
-
-            return observable;
         }
         
         public static IObservable<GnpPacket> EventsFilter(this IObservable<GnpPacket> packets) => packets.Where(p => p.Type == PacketType.Event);

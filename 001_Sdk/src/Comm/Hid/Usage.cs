@@ -44,9 +44,7 @@ namespace Fenlario.NET.Sdk.Comm.Hid
 
         public static bool operator ==(Usage a, Usage b)
         {
-            var result = a?.Equals(b) ?? b is null;
-         
-            return result;
+            return a?.Equals(b) ?? b is null;
         }
 
         public static bool operator !=(Usage a, Usage b) => !(a==b);

@@ -14,8 +14,7 @@ namespace Fenlario.NET.Sdk.Core.Types
 
         public ChannelCollection(IEnumerable<ICommunicationChannel> channels)
         {
-            var channelsDict = channels.ToDictionary(c => c.GetType(), c => c);
-            this.channels = channelsDict;
+            this.channels = channels.ToDictionary(c => c.GetType(), c => c);
         }
 
         public IEnumerator<ICommunicationChannel> GetEnumerator()
