@@ -106,8 +106,8 @@ namespace Fenlario.NET.Sdk.Comm
             {
                 while (!IsStopping)
                 {
-                    var evt = await toDeviceConnector.Reader.ReadAsync(transportCancellation.Token);
-                    await deviceConnector.WriteAction(evt);
+                    var action = await toDeviceConnector.Reader.ReadAsync(transportCancellation.Token);
+                    await deviceConnector.WriteAction(action);
                 }
             }
             #pragma warning disable CA1031

@@ -18,7 +18,7 @@ namespace Fenlario.NET.Sdk.Core
     {
         private readonly IDisposable eventSubscription;
         private readonly VersionProvider versionProvider;
-        private readonly IDeviceDetector theDeviceDetector;
+        private readonly IDeviceDetector deviceDetector;
         private readonly ICollection<IBackgroundService> backgroundServices;
         private readonly IConnectableObservable<EventReady> readyEvents;
 
@@ -29,7 +29,7 @@ namespace Fenlario.NET.Sdk.Core
         public IObservable<IDevice> DeviceAdded { get; }
         public IObservable<IDevice> DeviceRemoved { get; }
         public IObservable<List<IDevice>> DeviceList { get; }
-        public List<IDevice> CurrentDevices => theDeviceDetector.DeviceObservables.GetValue().Cast<IDevice>().ToList();
+        public List<IDevice> CurrentDevices => deviceDetector.DeviceObservables.GetValue().Cast<IDevice>().ToList();
         public ITransport Transport { get; }
         public IObservable<LogEvent> LogEvents => this.Logger.Events;
         public ILogger Logger { get; }
@@ -54,7 +54,7 @@ namespace Fenlario.NET.Sdk.Core
                                                                 .ToList())
                                                                 .ObserveOn(ThreadPoolScheduler.Instance);
 
-            this.theDeviceDetector = deviceDetector;
+            this.deviceDetector = deviceDetector;
             this.readyEvents = GetReadyEvents(this.Transport);
             this.ReadyEvents = this.readyEvents.ObserveOn(ThreadPoolScheduler.Instance);
             this.backgroundServices = backgroundServices;
@@ -121,7 +121,7 @@ namespace Fenlario.NET.Sdk.Core
             this.eventSubscription.Dispose();
             this.Transport.FatalError -= Transport_FatalError;
             this.Transport.Dispose();
-            this.theDeviceDetector.Dispose();
+            this.deviceDetector.Dispose();
 
             foreach(var bgService in backgroundServices)
             {

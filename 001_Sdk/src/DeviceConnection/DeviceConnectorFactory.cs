@@ -16,16 +16,16 @@ namespace Fenlario.NET.Sdk.DeviceConnection
 
         public IDeviceConnector Create()
         {
-            var dci = this.locator.GetDeviceConnectorInfo();
+            var deviceConnectorInfo = this.locator.GetDeviceConnectorInfo();
 
             try
             {
-                var dcp = new Process
+                var deviceConnectorProcess = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {
-                        FileName = dci.Path,
-                        Arguments = dci.Arguments,
+                        FileName = deviceConnectorInfo.Path,
+                        Arguments = deviceConnectorInfo.Arguments,
                         UseShellExecute = false,
                         CreateNoWindow = true,
                         WindowStyle = ProcessWindowStyle.Hidden,
@@ -35,9 +35,9 @@ namespace Fenlario.NET.Sdk.DeviceConnection
                     }
                 };
 
-                dcp.Start();
+                deviceConnectorProcess.Start();
 
-                return new DeviceConnector(dcp, dci.StdErrIsDebug);
+                return new DeviceConnector(deviceConnectorProcess, deviceConnectorInfo.StdErrIsDebug);
             }
             catch (Exception e)
             {

@@ -54,14 +54,14 @@ namespace Fenlario.NET.Sdk.VELDAZO
         /// </summary>
         public void SendEvent<TEvent>(IGnpWriteCommand<TEvent> ev, TEvent value, GnpAddress destination)
         {
-            var package = MakeGnpPacket(
+            var packet = MakeGnpPacket(
                 destination,
                 PacketType.Event,
                 EventSequenceNumber,
                 ev,
                 value);
 
-            gnpQueue.SendEvent(package);
+            gnpQueue.SendEvent(packet);
         }
 
         public IObservable<TRead> Read<TRead>(IGnpReadCommand<TRead> read, GnpAddress destination, int timeoutMs = DefaultRequestTimeoutMs)
@@ -95,14 +95,14 @@ namespace Fenlario.NET.Sdk.VELDAZO
             return RxHelpers.FailAsync(() =>
             {
                 var sequenceNumber = GetNextSequenceNumber();
-                var package = MakeGnpPacket(
+                var packet = MakeGnpPacket(
                     destination,
                     PacketType.Read,
                     sequenceNumber,
                     readWrite,
                     value);
             
-                return gnpQueue.SendRead(package, timeoutMs)
+                return gnpQueue.SendRead(packet, timeoutMs)
                     .Select(reply => readWrite.Deserialize(reply));
             });
         }
@@ -116,14 +116,14 @@ namespace Fenlario.NET.Sdk.VELDAZO
             return RxHelpers.FailAsync(() =>
             {
                 var sequenceNumber = GetNextSequenceNumber();
-                var package = MakeGnpPacket(
+                var packet = MakeGnpPacket(
                     destination,
                     PacketType.Write,
                     sequenceNumber,
                     write,
                     value);
             
-                return gnpQueue.SendWrite(package, timeoutMs)
+                return gnpQueue.SendWrite(packet, timeoutMs)
                     .Select(reply => true);
             });
         }

@@ -23,7 +23,7 @@ internal class GnpLock : IGnpLock
     {
         var token = Guid.NewGuid().ToString();
 
-        var GnpLockCommand = new ActionRequestGnpLock
+        var action = new ActionRequestGnpLock
         {
             Id = transportId,
             Token = token
@@ -31,7 +31,7 @@ internal class GnpLock : IGnpLock
 
         var observable = gnpLockAcquired.Where(i => i == token).Take(1);
 
-        transport.WriteAction(GnpLockCommand);
+        transport.WriteAction(action);
 
         return observable;
     }

@@ -184,9 +184,9 @@ namespace Fenlario.NET.Sdk.Modules.CallControl.CallLock
             lockReleaseEvent.OnNext(System.Reactive.Unit.Default);
 
             var currentLocks = this.currentLocks.Value.ToList();
-            currentLocks.ForEach(connection =>
+            currentLocks.ForEach(transportId =>
             {
-                ReleaseSingleCallLock(connection);
+                ReleaseSingleCallLock(transportId);
             });
 
             this.currentLocks.Value.Clear();
