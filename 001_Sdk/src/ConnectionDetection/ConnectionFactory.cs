@@ -36,9 +36,7 @@ namespace Fenlario.NET.Sdk.ConnectionDetection
             var hidChannel = new HidChannel(connectionId, detachObservable, descriptor, transport, logger);
             var gnpChannel = gnpChannelFactory.CreateGnpChannel(transportId, hidChannel, disconnectMonitor);
 
-            var connection = Core.Connection.CreateRoot(transportId, connectionType, disconnectMonitor, hidChannel, gnpChannel);
-            
-            return connection;
+            return Core.Connection.CreateRoot(transportId, connectionType, disconnectMonitor, hidChannel, gnpChannel);
         }
 
         public IConnectionInternal CreateChildConnection(IConnectionInternal parentConnection, GnpAddress address)
@@ -50,14 +48,12 @@ namespace Fenlario.NET.Sdk.ConnectionDetection
 
         private IObservable<Unit> GetDetach(string transportId)
         {
-            var detachObservable = transport.DeviceConnectorEvents
+            return transport.DeviceConnectorEvents
                 .OfType<EventDetach>()
                 .Where(jsonEvent => jsonEvent.Id == transportId)
                 .Noop()
                 .Take(1)
                 .ShareReplayHot(-1);
-            
-            return detachObservable;
         }
     }
 }
