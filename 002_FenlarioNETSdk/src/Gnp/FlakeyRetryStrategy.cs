@@ -7,7 +7,7 @@ namespace Fenlario.NET.Sdk.Properties.Gnp
 {
     internal class FlakeyRetryStrategy : RetryStrategy
     {
-        internal static readonly IReadOnlyCollection<NackSubcommand> FlakeyNacks = new HashSet<NackSubcommand> { (NackSubcommand)244, (NackSubcommand)245 };
+        internal static readonly IReadOnlyCollection<NackSubcommand> FlakeyNacks = new HashSet<NackSubcommand> { NackSubcommand.TransmitFailed, (NackSubcommand)245 };
 
         public FlakeyRetryStrategy(int maxRetryAttempts, TimeSpan initialTimeout) : base(maxRetryAttempts,
             initialTimeout)

@@ -29,7 +29,7 @@ namespace Fenlario.NET.Sdk.Properties.Gnp
             return RetryIfFlakey(Observable.Defer(() =>
                     device.GetGnpChannel()
                         .WriteNullableDst(this,ctx[src], address,
-                            2500)))
+                            ConnectionGnpChannel.DefaultRequestTimeoutMs)))
                 .Select(_ => ctx);
         }
     }
