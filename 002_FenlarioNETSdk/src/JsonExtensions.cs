@@ -12,19 +12,19 @@ namespace Fenlario.NET.Sdk.Properties {
             return new PropertyValidationException($"Wrong JSON value type: expected {typeof(T).Name}, but found {value.ToJsonString()}",ctx);
         }
         public static int AsInt(this JsonNode value, JsonNode ctx) {
-            return !int.TryParse(value.ToJsonString(), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out var deviceIdAsInt)
+            return !int.TryParse(value.ToJsonString(), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out var result)
                 ? throw WrongJsonTypeException<int>(value, ctx)
-                : deviceIdAsInt;
+                : result;
         }
         public static double AsDouble(this JsonNode value, JsonNode ctx) {
-            return !double.TryParse(value.ToJsonString(), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out var deviceIdAsInt)
+            return !double.TryParse(value.ToJsonString(), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out var result)
                 ? throw WrongJsonTypeException<double>(value, ctx)
-                : deviceIdAsInt;
+                : result;
         }
         public static long AsLong(this JsonNode value, JsonNode ctx) {
-            return !long.TryParse(value.ToJsonString(), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out var deviceIdAsInt)
+            return !long.TryParse(value.ToJsonString(), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out var result)
                 ? throw WrongJsonTypeException<long>(value, ctx)
-                : deviceIdAsInt;
+                : result;
         }
         public static void CheckType<T>(this JsonNode value, JsonNode src)  {
             try {

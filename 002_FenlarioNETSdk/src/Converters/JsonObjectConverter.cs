@@ -49,10 +49,10 @@ namespace Fenlario.NET.Sdk.Properties.Converters
 
         public void Serialize(NullableNode value, BinaryWriter buffer)
         {
-            JsonObject d;
+            JsonObject jsonObject;
             try
             {
-                d = value.AsObject();
+                jsonObject = value.AsObject();
             }
             catch (System.InvalidOperationException)
             {
@@ -61,19 +61,19 @@ namespace Fenlario.NET.Sdk.Properties.Converters
 
             foreach (var (fieldName, converter) in fields)
             {
-                if (!d.ContainsKey(fieldName))
+                if (!jsonObject.ContainsKey(fieldName))
                 {
                     throw new PropertyValidationException(
                         $"\nConversion failed to find field '{fieldName}' in '{value}'.",srcJson);
                 }
                 
-                if (d[fieldName] is null)
+                if (jsonObject[fieldName] is null)
                 {
                     throw new PropertyValidationException(
                         $"\nConversion encountered empty value '{value}', at fieldName '{fieldName}'.",srcJson);
                 }
 
-                buffer.Write(converter.Serialize(d[fieldName]!));
+                buffer.Write(converter.Serialize(jsonObject[fieldName]!));
             }
         }
     }

@@ -63,10 +63,10 @@ namespace Fenlario.NET.Sdk.Properties.Converters
         public void Serialize(NullableNode value, BinaryWriter buffer)
         {
             
-            JsonArray d;
+            JsonArray array;
             try
             {
-                d = value.AsArray();
+                array = value.AsArray();
             }
             catch (System.InvalidOperationException)
             {
@@ -74,10 +74,10 @@ namespace Fenlario.NET.Sdk.Properties.Converters
             }
 
             if (isLengthPrefixed)
-                buffer.Write((byte) d.Count);
+                buffer.Write((byte) array.Count);
             
-            foreach (var clause in d)
-                buffer.Write(converter.Serialize(clause));
+            foreach (var item in array)
+                buffer.Write(converter.Serialize(item));
         }
     }
 }

@@ -28,9 +28,9 @@ namespace Fenlario.NET.Sdk.Properties.Gnp
         {
             var command = json["command"].GetValue<byte>();
             var subCommand = json["subcommand"].GetValue<byte>();
-            var gnpNode = json.GetWithDefault("address" , null!);
+            var addressNode = json.GetWithDefault("address" , null!);
             
-            var  address = gnpNode is null ? (GnpAddress?)null : gnpNode.ToGnpAddress();
+            var  address = addressNode is null ? (GnpAddress?)null : addressNode.ToGnpAddress();
             var op= new GnpRead(command, subCommand, address,
                 json.DoWithDefault("convert", conv => converterCompiler.Compile(conv), new EmptyByteConverter()),
                 json.GetWithDefault("variableName", "return").GetValue<string>(), json);
@@ -50,9 +50,9 @@ namespace Fenlario.NET.Sdk.Properties.Gnp
         {
             var command = json["command"].GetValue<byte>();
             var subCommand = json["subcommand"].GetValue<byte>();
-                var gnpNode = json.GetWithDefault("address" , null!);
+                var addressNode = json.GetWithDefault("address" , null!);
             
-            var  address = gnpNode is null ? (GnpAddress?)null : gnpNode.ToGnpAddress();
+            var  address = addressNode is null ? (GnpAddress?)null : addressNode.ToGnpAddress();
             
            return  new GnpWrite(command, subCommand, address,
                 json.DoWithDefault("convert", conv => converterCompiler.Compile(conv), new EmptyByteConverter()),
@@ -64,9 +64,9 @@ namespace Fenlario.NET.Sdk.Properties.Gnp
             var command = json["command"].GetValue<byte>();
             var subCommand = json["subcommand"].GetValue<byte>();
             
-                var gnpNode = json.GetWithDefault("address" , null!);
+                var addressNode = json.GetWithDefault("address" , null!);
             
-            var  address = gnpNode is null ? (GnpAddress?)null : gnpNode.ToGnpAddress();
+            var  address = addressNode is null ? (GnpAddress?)null : addressNode.ToGnpAddress();
             var firstOnly = json.GetWithDefault("firstOnly", false).GetValue<bool>();
             return new GnpEvent(command, subCommand, address, firstOnly,
                 json.DoWithDefault("convert", conv => converterCompiler.Compile(conv), new EmptyByteConverter()),
@@ -79,9 +79,9 @@ namespace Fenlario.NET.Sdk.Properties.Gnp
         {
             var command = json["command"].GetValue<byte>();
             var subCommand = json["subcommand"].GetValue<byte>();
-            var gnpNode = json.GetWithDefault("address" , null!);
+            var addressNode = json.GetWithDefault("address" , null!);
             
-            var  address = gnpNode is null ? (GnpAddress?)null : gnpNode.ToGnpAddress();
+            var  address = addressNode is null ? (GnpAddress?)null : addressNode.ToGnpAddress();
             return new GnpSendEvent(command, subCommand,address ,
                 json.DoWithDefault("convert", conv => converterCompiler.Compile(conv), new EmptyByteConverter()),
                 json.GetWithDefault("variableName", "return").GetValue<string>(), json);
