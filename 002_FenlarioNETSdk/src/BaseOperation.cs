@@ -77,7 +77,7 @@ namespace Fenlario.NET.Sdk.Properties {
             this.processEvents = processEvents;
         }
         public OperationResult Perform(Context ctx, IDeviceInternal device) {
-            return Subscribe(ctx, device).SelectMany(b => processEvents.Perform(b, device));
+            return Subscribe(ctx, device).SelectMany(eventCtx => processEvents.Perform(eventCtx, device));
         }
         public virtual IEnumerable<IOperation> Flatten() {
             return subscribe.Flatten().Concat(processEvents.Flatten());

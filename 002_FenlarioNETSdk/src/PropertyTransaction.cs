@@ -25,7 +25,7 @@ namespace Fenlario.NET.Sdk.Properties
             this.properties = properties;
         }
 
-        private IEnumerable<(IProperty Property, PropertyValue value)> Uncommitted => commandList.Except(completed).Select(p => ((IProperty) p.Item1, p.Item2));
+        private IEnumerable<(IProperty Property, PropertyValue value)> Uncommitted => commandList.Except(completed).Select(p => ((IProperty) p.Property, p.Value));
         private IGnpChannel GnpChannel => properties.Device.GetGnpChannel();
 
         /// <summary>
