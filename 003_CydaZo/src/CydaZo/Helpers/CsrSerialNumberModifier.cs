@@ -265,10 +265,10 @@ namespace CydaZo.Helpers
                 {
                     deviceFactory.IsKnownDevice(
                         device,
-                        out var isKnowndevice,
+                        out var isKnownDevice,
                         out var isKnownDfuDevice);
 
-                    if (isKnowndevice)
+                    if (isKnownDevice)
                     {
                         var fwuDevice = deviceFactory.CreateFwuDevice(device);
                         if (fwuDevice != null)
